@@ -48,7 +48,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             {
                 // MetaMask gets a fixed label because humanizing the enum name would not give that
                 // capitalisation.
-                if (loggedInWallet == WalletLogin.Metamask)
+                if (loggedInWallet == WalletLogin.MetaMask)
                 {
                     builder.AddMarkupContent(13, "<span> using MetaMask</span>");
                 }

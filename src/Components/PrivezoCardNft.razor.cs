@@ -2,7 +2,6 @@ using NFTMarket.Customer.Web.Client.Business.DataClients;
 using NFTMarket.Customer.Web.Client.Razor.Models;
 using NFTMarket.Customer.Web.Shared.Enums;
 using NFTMarket.Customer.Web.Shared.Models.Api;
-using NFTMarket.Customer.Web.Shared.Models.Api.Account;
 using NFTMarket.Customer.Web.Shared.Models.Api.Nfts;
 using Humanizer;
 using Microsoft.AspNetCore.Components;

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Web;
 using NFTMarket.Customer.Web.Client.Razor.Globals;
 using NFTMarket.Customer.Web.Client.Razor.Processors;
 using NFTMarket.Customer.Web.Shared.Extensions;
-using NFTMarket.Customer.Web.Shared.TransferObjects;
 using System.ComponentModel.DataAnnotations;
 
 namespace NFTMarket.Customer.Web.Client.Razor.Components

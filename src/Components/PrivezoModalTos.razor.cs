@@ -4,7 +4,6 @@
     using Microsoft.AspNetCore.Components.Web;
     using System.Linq.Expressions;
     using NFTMarket.Customer.Web.Client.Business.DataClients;
-    using NFTMarket.Customer.Web.Client.Business.Utilities;
     using NFTMarket.Customer.Web.Client.Razor.Globals.Enums;
     using NFTMarket.Customer.Web.Shared.Models.Api;
     using NFTMarket.Customer.Web.Shared.Models.Login;

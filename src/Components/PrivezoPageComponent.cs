@@ -1,5 +1,4 @@
 using Blazored.LocalStorage;
-using ClBiz;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;

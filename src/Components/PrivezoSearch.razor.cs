@@ -18,7 +18,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
         /// Holds at most one pending debounce timer. Each Trigger disposes the previous one, so
         /// only the last input within the wait starts a search.
         /// </summary>
-        private Timer timerDebounce;
+        private System.Timers.Timer timerDebounce;
 
         #region Injections
         [Inject]
@@ -57,7 +57,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             StateHasChanged();
             await Task.Yield();
             DisposeTimer();
-            timerDebounce = new Timer(TimeSpan.FromMilliseconds(600).TotalMilliseconds);
+            timerDebounce = new System.Timers.Timer(TimeSpan.FromMilliseconds(600).TotalMilliseconds);
             timerDebounce.Elapsed += DoActionNeeded;
             timerDebounce.Enabled = true;
             timerDebounce.Start();

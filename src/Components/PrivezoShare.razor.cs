@@ -6,7 +6,7 @@ using NFTMarket.Customer.Web.Shared.Enums;
 using System;
 using System.Threading.Tasks;
 using static NFTMarket.Customer.Web.Client.Business.Processors.StringProcessor;
-using static NFTMarket.Customer.Web.Client.Razor.Globals.Enums;
+using NFTMarket.Customer.Web.Client.Razor.Globals.Enums;
 
 namespace NFTMarket.Customer.Web.Client.Razor.Components
 {

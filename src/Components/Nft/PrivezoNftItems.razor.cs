@@ -10,7 +10,6 @@ using NFTMarket.Customer.Web.Client.Razor.Models;
 using NFTMarket.Customer.Web.Shared.Enums;
 using NFTMarket.Customer.Web.Shared.Extensions;
 using NFTMarket.Customer.Web.Shared.Models.Api;
-using NFTMarket.Customer.Web.Shared.Models.Api.CollectionItems;
 using NFTMarket.Customer.Web.Shared.Models.Api.Nfts;
 using System;
 using System.Collections.Generic;
@@ -18,7 +17,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
-using NFTMarket.Customer.Web.Client.Razor.Controls.Forms;
 
 namespace NFTMarket.Customer.Web.Client.Razor.Components.Nft;
 

@@ -109,4 +109,43 @@ namespace NFTMarket.Customer.Web.Client.Razor.Globals.Enums
         Time,
         DateTime
     }
+
+    public enum ToastType
+    {
+        Success,
+        Info,
+        Warning,
+        Error
+    }
+
+    /// <summary>
+    /// Button colour themes; PrivezoButton and PrivezoButtonLink map each to its CSS class.
+    /// </summary>
+    public enum Theme
+    {
+        None,
+        Primary,
+        Success,
+        Warning,
+        Danger,
+        GrayLight,
+        GrayDark,
+        White,
+        DarkOutline,
+        GrayOutline,
+        GrayWithOutline,
+        WithIcon
+    }
+
+    public enum SearchNftItemFilter
+    {
+        Curation,
+        BuyNow,
+        OpenForOffers,
+        PriceRange,
+        Collections,
+        Users,
+        Tags,
+        Reset
+    }
 }

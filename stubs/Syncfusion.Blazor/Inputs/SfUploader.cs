@@ -1,0 +1,144 @@
+// Stand-in for the third-party package Syncfusion.Blazor, written from this project's callers.
+using System.Net.Http.Headers;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+
+namespace Syncfusion.Blazor.Inputs
+{
+    /// <summary>
+    /// A file uploader: an input[type=file] in a container div; each chosen file within
+    /// MaxFileSize is posted to the SaveUrl of its UploaderAsyncSettings child as multipart
+    /// form data under the field name ID, raising the events of its UploaderEvents child.
+    /// </summary>
+    public class SfUploader : ComponentBase
+    {
+        private List<FileInfo> files = [];
+
+        [Inject]
+        private HttpClient Http { get; set; } = default!;
+
+        /// <summary>
+        /// Id of the file input and form field name of the posted files.
+        /// </summary>
+        [Parameter]
+        public string ID { get; set; } = "";
+
+        /// <summary>
+        /// Whether several files may be chosen: a bool or its text ("true"/"false").
+        /// </summary>
+        [Parameter]
+        public object? Multiple { get; set; }
+
+        /// <summary>
+        /// Largest file posted, in bytes; larger files are reported by FileSelected but not posted.
+        /// </summary>
+        [Parameter]
+        public double MaxFileSize { get; set; } = double.MaxValue;
+
+        /// <summary>
+        /// Comma-separated extensions offered by the file picker, e.g. ".png,.jpg".
+        /// </summary>
+        [Parameter]
+        public string? AllowedExtensions { get; set; }
+
+        /// <summary>
+        /// Whether the chosen files are listed through the Template of the UploaderTemplates child.
+        /// </summary>
+        [Parameter]
+        public bool ShowFileList { get; set; } = true;
+
+        /// <summary>
+        /// Accepted and not used by this stand-in.
+        /// </summary>
+        [Parameter]
+        public string? DropArea { get; set; }
+
+        /// <summary>
+        /// Holds the async settings, events and templates children.
+        /// </summary>
+        [Parameter]
+        public RenderFragment? ChildContent { get; set; }
+
+        internal UploaderAsyncSettings? AsyncSettings { get; set; }
+
+        internal UploaderEvents? Events { get; set; }
+
+        internal UploaderTemplates? Templates { get; set; }
+
+        private bool IsMultiple => Multiple is true || (Multiple is string s && bool.TryParse(s, out var b) && b);
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.OpenComponent<CascadingValue<SfUploader>>(0);
+            builder.AddComponentParameter(1, "Value", this);
+            builder.AddComponentParameter(2, "IsFixed", true);
+            builder.AddComponentParameter(3, "ChildContent", ChildContent);
+            builder.CloseComponent();
+
+            builder.OpenElement(4, "div");
+            builder.AddAttribute(5, "class", "sf-uploader");
+            builder.OpenComponent<InputFile>(6);
+            builder.AddComponentParameter(7, "id", ID);
+            builder.AddComponentParameter(8, "accept", AllowedExtensions);
+            builder.AddComponentParameter(9, "multiple", IsMultiple);
+            builder.AddComponentParameter(10, "OnChange", EventCallback.Factory.Create<InputFileChangeEventArgs>(this, OnChange));
+            builder.CloseComponent();
+            if (ShowFileList && Templates?.Template != null)
+            {
+                foreach (var file in files)
+                {
+                    builder.AddContent(11, Templates.Template, file);
+                }
+            }
+            builder.CloseElement();
+        }
+
+        /// <summary>
+        /// Raises FileSelected, then posts each file within MaxFileSize.
+        /// </summary>
+        private async Task OnChange(InputFileChangeEventArgs e)
+        {
+            var chosen = e.GetMultipleFiles(e.FileCount);
+            files = chosen.Select(f => new FileInfo { Name = f.Name, Size = f.Size }).ToList();
+            await (Events?.FileSelected ?? default).InvokeAsync(new SelectedEventArgs { FilesData = files });
+
+            foreach (var file in chosen.Where(f => f.Size <= MaxFileSize))
+            {
+                await PostAsync(file);
+            }
+        }
+
+        /// <summary>
+        /// Posts one file, raising Progressing as its bytes are read and Success on a success answer.
+        /// </summary>
+        private async Task PostAsync(IBrowserFile file)
+        {
+            if (string.IsNullOrEmpty(AsyncSettings?.SaveUrl))
+            {
+                return;
+            }
+
+            var progressing = Events?.Progressing ?? default;
+            var stream = new ProgressStream(file.OpenReadStream(file.Size), loaded => InvokeAsync(() => progressing.InvokeAsync(
+                new ProgressEventArgs { LengthComputable = true, Loaded = loaded, Total = file.Size })));
+            var part = new StreamContent(stream);
+            if (!string.IsNullOrEmpty(file.ContentType))
+            {
+                part.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
+            }
+            using var content = new MultipartFormDataContent { { part, ID, file.Name } };
+
+            using var response = await Http.PostAsync(AsyncSettings.SaveUrl, content);
+            if (response.IsSuccessStatusCode)
+            {
+                var headers = response.Headers.Concat(response.Content.Headers)
+                    .Select(h => $"{h.Key}: {string.Join(", ", h.Value)}");
+                await (Events?.Success ?? default).InvokeAsync(new SuccessEventArgs
+                {
+                    Response = new ResponseEventArgs { Headers = string.Join("\n", headers) }
+                });
+            }
+        }
+    }
+}
