@@ -113,11 +113,5 @@ namespace NFTMarket.Customer.Web.Client.Tests
         public class HistoryPage : PrivezoPageComponent
         {
         }
-
-        private class StatusHandler(HttpStatusCode status) : HttpMessageHandler
-        {
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-                => Task.FromResult(new HttpResponseMessage(status));
-        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Net;
 using Blazored.LocalStorage;
 using Bunit;
 using Microsoft.Extensions.Configuration;
@@ -31,5 +32,14 @@ namespace NFTMarket.Customer.Web.Client.Tests
             ctx.AddBunitPersistentComponentState();
             return ctx;
         }
+    }
+
+    /// <summary>
+    /// Answers every request with one status, for the data client's error paths.
+    /// </summary>
+    public class StatusHandler(HttpStatusCode status) : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            => Task.FromResult(new HttpResponseMessage(status));
     }
 }

@@ -195,12 +195,12 @@
     {
         builder.OpenComponent<PrivezoModalForm<TermsOfServiceModel>>(0);
         builder.AddAttribute(1, "Title", "Terms of Service");
-        builder.AddAttribute(2, "OnClose", EventCallback.Factory.Create(this, TosModalClosed));
-        builder.AddAttribute(3, "CssClass", "modal--tos");
+        builder.AddAttribute(2, "OnAfterClose", EventCallback.Factory.Create(this, TosModalClosed));
+        builder.AddAttribute(3, "AddCss", "modal--tos");
         builder.AddAttribute(4, "OnValidSubmit", EventCallback.Factory.Create(this, HandleTosValidSubmit));
         builder.AddAttribute(5, "Model", TosModel);
-        builder.AddAttribute(6, "BodyContent", (RenderFragment)BuildTosBody);
-        builder.AddAttribute(7, "FooterContent", (RenderFragment)BuildTosFooter);
+        builder.AddAttribute(6, "Body", (RenderFragment)BuildTosBody);
+        builder.AddAttribute(7, "Footer", (RenderFragment)BuildTosFooter);
         // The reference is captured only after the first render, so open and close calls made
         // before then do nothing because of the null checks.
         builder.AddComponentReferenceCapture(8, component => ModalTos = (PrivezoModalForm<TermsOfServiceModel>)component);
@@ -232,24 +232,24 @@
         builder.AddAttribute(10, "class", "user-agreement");
 
         builder.OpenComponent<PrivezoInput<bool>>(11);
-        builder.AddAttribute(12, "ControlType", ControlType.Checkbox);
+        builder.AddAttribute(12, "InputType", ControlType.Checkbox);
         builder.AddAttribute(13, "Value", TosModel.IsCheckedAge);
         // Two-way binding is written out by hand; ValueExpression lets the input find its field
         // for validation messages.
         builder.AddAttribute(14, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => TosModel.IsCheckedAge = value));
         builder.AddAttribute(15, "ValueExpression", (Expression<Func<bool>>)(() => TosModel.IsCheckedAge));
-        builder.AddAttribute(16, "ChildContent", (RenderFragment)(content =>
+        builder.AddAttribute(16, "Label", (RenderFragment)(content =>
         {
             content.AddContent(0, "I am at least 13 years old");
         }));
         builder.CloseComponent();
 
         builder.OpenComponent<PrivezoInput<bool>>(17);
-        builder.AddAttribute(18, "ControlType", ControlType.Checkbox);
+        builder.AddAttribute(18, "InputType", ControlType.Checkbox);
         builder.AddAttribute(19, "Value", TosModel.IsCheckedTosAgree);
         builder.AddAttribute(20, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => TosModel.IsCheckedTosAgree = value));
         builder.AddAttribute(21, "ValueExpression", (Expression<Func<bool>>)(() => TosModel.IsCheckedTosAgree));
-        builder.AddAttribute(22, "ChildContent", (RenderFragment)(content =>
+        builder.AddAttribute(22, "Label", (RenderFragment)(content =>
         {
             content.AddContent(0, "I agree to the Privezo NFT Marketplace ");
             content.OpenElement(1, "a");

@@ -494,6 +494,9 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                                         case WalletLogin.Freighter:
                                             signedTransaction = await InteropProcessor.FreighterSignAndSubmit(signingRequest.TransactionHash!);
                                             break;
+                                        case WalletLogin.WalletConnect:
+                                            signedTransaction = await InteropProcessor.WalletConnectStellarSignAndSubmit(signingRequest.TransactionHash!);
+                                            break;
                                         default:
                                             break;
                                     }

@@ -26,6 +26,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Processors
         Task<string> FreighterSignAndSubmit(string xdr);
         Task<bool> XBullIsInstalled();
         Task<string> XBullSignAndSubmit(string xdr);
+        Task<string> WalletConnectStellarSignAndSubmit(string xdr);
         Task<string> MetaMaskConnect();
         Task<RpcResponseMessage> MetaMaskSubmit(MetamaskRpcRequestMessage message);
         Task<bool> MetaMaskSwitchToChain(string chainId);
