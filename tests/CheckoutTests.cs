@@ -1,0 +1,113 @@
+using System.Net.Http.Json;
+using System.Security.Cryptography;
+using System.Text;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using NFTMarket.Customer.Web.Client.Razor.Components;
+using NFTMarket.Customer.Web.Shared.Models.Api.Buying;
+using Xunit;
+
+namespace NFTMarket.Customer.Web.Client.Tests
+{
+    /// <summary>
+    /// Job 4: buying through PrivezoNftCheckout against the server, opened as PrivezoNftItems opens
+    /// it (Trigger), with the browser wallet answered as the wallet stand-in answers.
+    /// </summary>
+    public class CheckoutTests
+    {
+        private const string DawnOverIce = "b1000000-0000-4000-8000-000000000001";
+
+        [Fact]
+        public async Task BuyingAStellarListingWithTheOnlyWalletRecordsTheSale()
+        {
+            using var server = new MarketServerHost();
+            using var ctx = server.Context();
+            ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
+            ctx.JSInterop.Setup<bool>("Privezo.FreighterProcessor.IsInstalled").SetResult(false);
+            ctx.JSInterop.Setup<bool>("Privezo.XBullProcessor.IsInstalled").SetResult(false);
+            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.RabetProcessor.Sign"));
+            var checkout = await OpenCheckout(ctx, DawnOverIce);
+            Assert.Contains("Dawn Over Ice", checkout.Find(".modal--make-purchase .item-name").TextContent);
+
+            checkout.Find(".modal--make-purchase form").Submit();
+
+            await AssertBoughtWithShareLinks(server, checkout);
+        }
+
+        /// <summary>
+        /// Two wallets installed: the chooser opens, and Wallet Connect signs.
+        /// </summary>
+        [Fact]
+        public async Task BuyingAStellarListingWithWalletConnectChosenCompletes()
+        {
+            using var server = new MarketServerHost();
+            using var ctx = server.Context();
+            ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
+            ctx.JSInterop.Setup<bool>("Privezo.FreighterProcessor.IsInstalled").SetResult(true);
+            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.WalletConnProc.SignStellar"));
+            var checkout = await OpenCheckout(ctx, DawnOverIce);
+
+            checkout.Find(".modal--make-purchase form").Submit();
+            var chooser = checkout.FindComponent<PrivezoWalletChooser>();
+            chooser.WaitForAssertion(() => Assert.Contains("show", chooser.Find(".modal").ClassName), TimeSpan.FromSeconds(5));
+            Assert.Equal(new[] { "Rabet", "Freighter", "Wallet Connect" }, chooser.FindAll("button.single-item").Select(b => b.TextContent.Trim()));
+            chooser.FindAll("button.single-item").Last().Click();
+
+            await AssertBoughtWithShareLinks(server, checkout);
+        }
+
+        [Theory]
+        [InlineData("buyer", "b1000000-0000-4000-8000-000000000012", "This item is yours.", "http://localhost/")]
+        [InlineData("", DawnOverIce, "Sign in to buy this item.", "http://localhost/login/stellar")]
+        public async Task RefusedPurchaseEndsInTheWarning(string user, string listing, string message, string address)
+        {
+            using var server = new MarketServerHost(user);
+            using var ctx = server.Context();
+
+            await OpenCheckout(ctx, listing);
+
+            Assert.Equal(new object[] { "modalAlertWarning", message }, ctx.JSInterop.VerifyInvoke("Privezo.ComponentsProcessor.ShowAlertModal").Arguments);
+            Assert.DoesNotContain(ctx.JSInterop.Invocations["Privezo.ComponentsProcessor.ToggleModal"], i => Equals(i.Arguments[0], true));
+            Assert.Equal(address, ctx.Services.GetRequiredService<NavigationManager>().Uri);
+        }
+
+        private static async Task<IRenderedComponent<PrivezoNftCheckout>> OpenCheckout(BunitContext ctx, string listing)
+        {
+            var checkout = ctx.Render<PrivezoNftCheckout>();
+            await checkout.InvokeAsync(() => checkout.Instance.Trigger(listing, false));
+            return checkout;
+        }
+
+        /// <summary>
+        /// The success modal with its share links, and the sale on the server: one unit fewer.
+        /// </summary>
+        private static async Task AssertBoughtWithShareLinks(MarketServerHost server, IRenderedComponent<PrivezoNftCheckout> checkout)
+        {
+            checkout.WaitForAssertion(() =>
+            {
+                Assert.Contains("show", checkout.Find(".modal--success-message").ClassName);
+                Assert.Contains("You bought Dawn Over Ice", checkout.Find(".modal--success-message .modal-title").TextContent);
+                Assert.Equal(3, checkout.FindAll(".modal--success-message a[target=_blank][href*='detail%2Fnft%2FStellar']").Count);
+            }, TimeSpan.FromSeconds(5));
+            var response = await server.Client().PostAsJsonAsync("api/purchase/canbuy", new CanBuyCheckRequestModel { ListingGuid = DawnOverIce });
+            Assert.Equal(4, (await response.Content.ReadFromJsonAsync<CanBuyCheckRequestModel>())!.QuantityAvailable);
+        }
+
+        /// <summary>
+        /// Signs a Stellar transaction (the call's first argument) as the wallet stand-in does for the
+        /// buyer's account: tx + "." + sha256hex(account + "|" + tx).
+        /// </summary>
+        private sealed class StellarWallet(string identifier)
+            : JSRuntimeInvocationHandlerBase<string>(i => i.Identifier == identifier, false)
+        {
+            private const string Account = "GEUM5NEQXINJBBVCZGINXUSJUV3JOXY7TZ2PS3NQSVDL5QX7PBD3CKGO";
+
+            protected override Task<string> HandleAsync(JSRuntimeInvocation invocation)
+            {
+                string tx = (string)invocation.Arguments[0]!;
+                return Task.FromResult(tx + "." + Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(Account + "|" + tx))));
+            }
+        }
+    }
+}
