@@ -32,7 +32,29 @@ namespace NFTMarket.Customer.Web.Client.Tests
 
             checkout.Find(".modal--make-purchase form").Submit();
 
-            await AssertBoughtWithShareLinks(server, checkout);
+            await AssertBoughtWithShareLinks(server, checkout, "Dawn Over Ice", DawnOverIce);
+        }
+
+        /// <summary>
+        /// The buyer's-choice path: the chain chooser, the mint on the chosen chain, then the buy.
+        /// </summary>
+        [Fact]
+        public async Task BuyersChoiceIsMintedOnTheChosenChainThenBought()
+        {
+            const string PocketOrbit = "b1000000-0000-4000-8000-000000000009";
+            using var server = new MarketServerHost();
+            using var ctx = server.Context();
+            ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
+            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.RabetProcessor.Sign"));
+            var checkout = ctx.Render<PrivezoNftCheckout>();
+            await checkout.InvokeAsync(() => checkout.Instance.Trigger(PocketOrbit, true));
+
+            Assert.Equal(new[] { "Stellar", "Polygon" }, checkout.FindAll("button.single-item .item-title").Select(t => t.TextContent));
+            checkout.FindAll("button.single-item")[0].Click();
+            checkout.WaitForAssertion(() => Assert.Contains("minted on Stellar", checkout.Find(".modal--make-purchase").TextContent));
+            checkout.Find(".modal--make-purchase form").Submit();
+
+            await AssertBoughtWithShareLinks(server, checkout, "Pocket Orbit", PocketOrbit);
         }
 
         /// <summary>
@@ -54,7 +76,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
             Assert.Equal(new[] { "Rabet", "Freighter", "Wallet Connect" }, chooser.FindAll("button.single-item").Select(b => b.TextContent.Trim()));
             chooser.FindAll("button.single-item").Last().Click();
 
-            await AssertBoughtWithShareLinks(server, checkout);
+            await AssertBoughtWithShareLinks(server, checkout, "Dawn Over Ice", DawnOverIce);
         }
 
         [Theory]
@@ -82,15 +104,15 @@ namespace NFTMarket.Customer.Web.Client.Tests
         /// <summary>
         /// The success modal with its share links, and the sale on the server: one unit fewer.
         /// </summary>
-        private static async Task AssertBoughtWithShareLinks(MarketServerHost server, IRenderedComponent<PrivezoNftCheckout> checkout)
+        private static async Task AssertBoughtWithShareLinks(MarketServerHost server, IRenderedComponent<PrivezoNftCheckout> checkout, string name, string listing)
         {
             checkout.WaitForAssertion(() =>
             {
                 Assert.Contains("show", checkout.Find(".modal--success-message").ClassName);
-                Assert.Contains("You bought Dawn Over Ice", checkout.Find(".modal--success-message .modal-title").TextContent);
+                Assert.Contains("You bought " + name, checkout.Find(".modal--success-message .modal-title").TextContent);
                 Assert.Equal(3, checkout.FindAll(".modal--success-message a[target=_blank][href*='detail%2Fnft%2FStellar']").Count);
             }, TimeSpan.FromSeconds(5));
-            var response = await server.Client().PostAsJsonAsync("api/purchase/canbuy", new CanBuyCheckRequestModel { ListingGuid = DawnOverIce });
+            var response = await server.Client().PostAsJsonAsync("api/purchase/canbuy", new CanBuyCheckRequestModel { ListingGuid = listing });
             Assert.Equal(4, (await response.Content.ReadFromJsonAsync<CanBuyCheckRequestModel>())!.QuantityAvailable);
         }
 

@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using System.Net;
 using Bunit;
 using FluentValidation;
@@ -82,7 +83,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
         }
 
         [Fact]
-        public void FluentRuleBlocksAnInvalidSubmit()
+        public void FluentAndDataAnnotationRulesBlockAnInvalidSubmit()
         {
             using var ctx = TestHost.Create();
             var model = new FormModel();
@@ -94,12 +95,15 @@ namespace NFTMarket.Customer.Web.Client.Tests
             form.Find("form").Submit();
 
             Assert.False(submitted);
-            Assert.Equal(new[] { "Name needs three letters" }, form.FindComponent<EditForm>().Instance.EditContext!.GetValidationMessages());
+            Assert.Equal(new[] { "Name needs three letters", "The Code field is required." }, form.FindComponent<EditForm>().Instance.EditContext!.GetValidationMessages());
+            Assert.Equal(new object[] { "warningToast", "Check your input for errors" }, ctx.JSInterop.VerifyInvoke("Privezo.ComponentsProcessor.ShowToast").Arguments);
         }
 
         public class FormModel
         {
             public string Name { get; set; } = "ab";
+            [Required]
+            public string? Code { get; set; }
 
             public class Validator : AbstractValidator<FormModel>
             {

@@ -1,17 +1,15 @@
 using System.Net;
-using Blazored.LocalStorage;
 using Bunit;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using NFTMarket.Customer.Web.Client.Business.DataClients;
-using NFTMarket.Customer.Web.Client.Business.Models;
-using NFTMarket.Customer.Web.Client.Razor.Processors;
+using NFTMarket.Customer.Web.Client.Example;
 
 namespace NFTMarket.Customer.Web.Client.Tests
 {
     /// <summary>
-    /// A bUnit context with the library's real classes registered as the example host registers
-    /// them; script calls are answered by bUnit's loose JS runtime.
+    /// A bUnit context with the library's classes registered as the example host registers them;
+    /// script calls are answered by bUnit's loose JS runtime, and bUnit's authorization stands in
+    /// for the sign-in.
     /// </summary>
     public static class TestHost
     {
@@ -19,15 +17,12 @@ namespace NFTMarket.Customer.Web.Client.Tests
         {
             var ctx = new BunitContext();
             ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-            InteropProcessor.LibraryName = "Privezo";
             ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
-            ctx.Services.AddSingleton<IAppSettingsModel, AppSettingsModel>();
-            ctx.Services.AddScoped<IInteropProcessor, InteropProcessor>();
-            ctx.Services.AddScoped<IComponentsProcessor, ComponentsProcessor>();
-            ctx.Services.AddScoped(_ => http ?? new HttpClient { BaseAddress = new Uri("http://localhost/") });
-            ctx.Services.AddScoped<IDataClient, DataClient>();
-            ctx.Services.AddLocalization();
-            ctx.Services.AddBlazoredLocalStorage();
+            ctx.Services.AddMarketplaceClient(new Uri("http://localhost/"));
+            if (http != null)
+            {
+                ctx.Services.AddScoped(_ => http);
+            }
             ctx.AddAuthorization();
             ctx.AddBunitPersistentComponentState();
             return ctx;
