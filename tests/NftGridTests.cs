@@ -16,7 +16,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
     public class NftGridTests
     {
         [Fact]
-        public void NftGridLoadsListingsAndBuyNowNarrowsThemAndGoesToTheAddress()
+        public void NftGridLoadsListingsAndItsFiltersGoToTheAddressAndBack()
         {
             using var server = new MarketServerHost();
             using var ctx = server.Context();
@@ -31,6 +31,13 @@ namespace NFTMarket.Customer.Web.Client.Tests
             Assert.DoesNotContain("Signal Ghost", Names(grid));
             Assert.Contains("10 results", grid.Find(".total-result").TextContent);
             Assert.Contains("isBuyNow=true", ctx.Services.GetRequiredService<NavigationManager>().Uri);
+
+            grid.Find(".filter-sorting-item input").Click();
+            grid.FindAll(".sf-dropdown-popup li").Single(li => li.TextContent.Contains("Videos")).Click();
+            grid.WaitForAssertion(() => Assert.Equal(new[] { "Quiet Engine", "Pocket Orbit" }, Names(grid)), TimeSpan.FromSeconds(5));
+
+            // A reload reads the whole search back from the address.
+            Assert.Equal(new[] { "Quiet Engine", "Pocket Orbit" }, Names(RenderGrid(ctx, "Pocket Orbit")));
         }
 
         [Fact]
@@ -75,10 +82,10 @@ namespace NFTMarket.Customer.Web.Client.Tests
             Assert.StartsWith("http://localhost/login?returnUrl=", ctx.Services.GetRequiredService<NavigationManager>().Uri);
         }
 
-        private static IRenderedComponent<PrivezoNftItems> RenderGrid(BunitContext ctx)
+        private static IRenderedComponent<PrivezoNftItems> RenderGrid(BunitContext ctx, string shown = "Dawn Over Ice")
         {
             var grid = ctx.Render<PrivezoNftItems>(p => p.Add(x => x.ItemsType, PrivezoNftItemsType.Explore));
-            grid.WaitForAssertion(() => Assert.Contains("Dawn Over Ice", Names(grid)), TimeSpan.FromSeconds(5));
+            grid.WaitForAssertion(() => Assert.Contains(shown, Names(grid)), TimeSpan.FromSeconds(5));
             return grid;
         }
 

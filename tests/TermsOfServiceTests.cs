@@ -40,6 +40,11 @@ namespace NFTMarket.Customer.Web.Client.Tests
 
             Assert.True(agreed);
             Assert.Equal(new object[] { "IsAgreedTos", "true" }, ctx.JSInterop.VerifyInvoke("localStorage.setItem").Arguments);
+
+            // Opened again, the modal shows both boxes clear.
+            await tos.InvokeAsync(tos.Instance.OpenTosModal);
+            Assert.All(tos.FindAll("input[type=checkbox]"), box => Assert.False(box.HasAttribute("checked")));
+            Assert.True(tos.Find("button[type=submit]:not([style])").HasAttribute("disabled"));
         }
 
         private static Bunit.BunitContext NewContext()

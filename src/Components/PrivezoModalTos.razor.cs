@@ -110,6 +110,7 @@
             // Both boxes are cleared on every open, so a previous answer is never carried over
             // into a new prompt.
             TosModel.IsCheckedAge = TosModel.IsCheckedTosAgree = false;
+            StateHasChanged();
             await ModalTos.OpenModal(false);
         }
     }

@@ -237,6 +237,11 @@ public class PrivezoNftItems : PrivezoControlBase
             SearchModel.Chain = chain;
         }
 
+        if (NavManager.TryGetQueryString<NftItemCategory>(SearchModel.GetJsonProperty(nameof(SearchModel.Category)), out NftItemCategory category))
+        {
+            SearchModel.Category = category;
+        }
+
         if (NavManager.TryGetQueryString<string>(SearchModel.GetJsonProperty(nameof(SearchModel.Name)), out string name))
         {
             SearchModel.Name = name;
