@@ -5,7 +5,9 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using NFTMarket.Customer.Web.Client.Razor.Components;
+using NFTMarket.Customer.Web.Shared.Models.Api;
 using NFTMarket.Customer.Web.Shared.Models.Api.Buying;
+using NFTMarket.Customer.Web.Shared.Models.Api.Nfts;
 using Xunit;
 
 namespace NFTMarket.Customer.Web.Client.Tests
@@ -92,6 +94,51 @@ namespace NFTMarket.Customer.Web.Client.Tests
             Assert.Equal(new object[] { "modalAlertWarning", message }, ctx.JSInterop.VerifyInvoke("Privezo.ComponentsProcessor.ShowAlertModal").Arguments);
             Assert.DoesNotContain(ctx.JSInterop.Invocations["Privezo.ComponentsProcessor.ToggleModal"], i => Equals(i.Arguments[0], true));
             Assert.Equal(address, ctx.Services.GetRequiredService<NavigationManager>().Uri);
+        }
+
+        /// <summary>
+        /// Signed in as ada, the wallet signs with buyer's account: completebuy refuses it, and the
+        /// issued buy goes with the refusal, so ada can try again.
+        /// </summary>
+        [Fact]
+        public async Task RefusedSignatureEndsThePurchaseAndFreesTheItem()
+        {
+            using var server = new MarketServerHost("ada");
+            using var ctx = server.Context();
+            ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
+            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.RabetProcessor.Sign"));
+            var checkout = await OpenCheckout(ctx, "b1000000-0000-4000-8000-000000000007");
+
+            checkout.Find(".modal--make-purchase form").Submit();
+
+            checkout.WaitForAssertion(() => Assert.Contains(ctx.JSInterop.Invocations["Privezo.ComponentsProcessor.ShowToast"],
+                i => Equals(i.Arguments[1], "Unable to complete purchase")), TimeSpan.FromSeconds(5));
+            Assert.False((await GridItem(server, "Field Notes")).IsPurchaseProcessing);
+        }
+
+        /// <summary>
+        /// A mint or buy that is issued and never completed shows on the card until it lapses.
+        /// </summary>
+        [Fact]
+        public async Task IssuedMintAndBuyLapseWhenNotCompleted()
+        {
+            using var server = new MarketServerHost("ada");
+            using var client = server.Client();
+            await client.PostAsJsonAsync("api/purchase/getminthash", new CanBuyCheckRequestModel { ListingGuid = "b1000000-0000-4000-8000-000000000011" });
+            await client.PostAsJsonAsync("api/purchase/getbuyhash", new CanBuyCheckRequestModel { ListingGuid = "b1000000-0000-4000-8000-000000000003" });
+            Assert.True((await GridItem(server, "Quiet Engine")).IsMintProcessing);
+            Assert.True((await GridItem(server, "Low Tide Loop")).IsPurchaseProcessing);
+
+            server.Store.IssuedLifetime = TimeSpan.Zero;
+
+            Assert.False((await GridItem(server, "Quiet Engine")).IsMintProcessing);
+            Assert.False((await GridItem(server, "Low Tide Loop")).IsPurchaseProcessing);
+        }
+
+        private static async Task<NftItemGridModel> GridItem(MarketServerHost server, string name)
+        {
+            var response = await server.Client().PostAsJsonAsync("api/nftitems?count=0", new NftItemGridSearchModel { Name = name });
+            return (await response.Content.ReadFromJsonAsync<GridResultModel<NftItemGridModel>>())!.Items.Single();
         }
 
         private static async Task<IRenderedComponent<PrivezoNftCheckout>> OpenCheckout(BunitContext ctx, string listing)

@@ -2,6 +2,7 @@ extern alias server;
 
 using Bunit;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace NFTMarket.Customer.Web.Client.Tests
 {
@@ -19,6 +20,8 @@ namespace NFTMarket.Customer.Web.Client.Tests
         /// A client of the server; its base address http://localhost/ is bUnit's base URI too.
         /// </summary>
         public HttpClient Client() => _factory.CreateClient();
+
+        public server::MarketServer.MarketStore Store => _factory.Services.GetRequiredService<server::MarketServer.MarketStore>();
 
         /// <summary>
         /// A bUnit context wired as the host wires the library, talking to this server; bUnit's

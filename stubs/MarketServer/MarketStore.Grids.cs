@@ -16,6 +16,7 @@ namespace MarketServer
         {
             lock (_lock)
             {
+                DropLapsed();
                 IEnumerable<Nft> items = _data.Nfts;
                 if (!string.IsNullOrWhiteSpace(search.UsernameExplicit))
                 {

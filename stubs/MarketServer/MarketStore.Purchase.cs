@@ -21,12 +21,18 @@ namespace MarketServer
         /// <summary>
         /// A mint handed out by getminthash, keyed by the new NFT's guid, waiting to be saved.
         /// </summary>
-        private record PendingMint(string SourceListing, Blockchain Chain, string User, string From, string HashToSign);
+        private record PendingMint(string SourceListing, Blockchain Chain, string User, string From, string HashToSign, DateTime Issued);
 
         /// <summary>
         /// A buy transaction handed out by getbuyhash, keyed by listing and buyer.
         /// </summary>
-        private record IssuedBuy(string Transaction, string From, Blockchain Chain);
+        private record IssuedBuy(string Transaction, string From, Blockchain Chain, DateTime Issued);
+
+        /// <summary>
+        /// How long an issued mint or buy can still be completed. One that is not completed by then
+        /// (the wallet refused, the buyer closed the checkout) lapses, and the item can be bought again.
+        /// </summary>
+        public TimeSpan IssuedLifetime { get; set; } = TimeSpan.FromMinutes(2);
 
         private readonly Dictionary<string, PendingMint> _mints = new(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, IssuedBuy> _buys = new(StringComparer.OrdinalIgnoreCase);
@@ -113,7 +119,7 @@ namespace MarketServer
 
                 string nftGuid = Guid.NewGuid().ToString();
                 string hash = Transaction(chain, new { op = "mint", nft = nftGuid, listing = listing.Guid, to = from });
-                _mints[nftGuid] = new PendingMint(listing.Guid, chain, user.UserName, from, hash);
+                _mints[nftGuid] = new PendingMint(listing.Guid, chain, user.UserName, from, hash, DateTime.UtcNow);
 
                 return new NftSaveResultModel
                 {
@@ -134,6 +140,7 @@ namespace MarketServer
         {
             lock (_lock)
             {
+                DropLapsed();
                 if (!_mints.TryGetValue(model.NftGuid, out PendingMint? mint) || mint.User != user.UserName
                     || !Same(mint.SourceListing, model.BuyersChoiceGuid)
                     || (mint.Chain == Blockchain.Stellar) != isStellar
@@ -166,7 +173,7 @@ namespace MarketServer
                     op = "buy", listing = listing.Guid, nft = nft.Guid, from, to = seller,
                     amount = listing.FixedPrice, asset = chain.Currency, nonce = Guid.NewGuid()
                 });
-                _buys[BuyKey(listing.Guid, user.UserName)] = new IssuedBuy(tx, from, nft.Chain);
+                _buys[BuyKey(listing.Guid, user.UserName)] = new IssuedBuy(tx, from, nft.Chain, DateTime.UtcNow);
 
                 return new BuyTransactionToSignModel
                 {
@@ -182,18 +189,19 @@ namespace MarketServer
 
         /// <summary>
         /// Records the sale when the signed transaction is the one issued for this listing and
-        /// buyer: one unit moves to the buyer. Single holds the NFT's guid, or why it failed.
+        /// buyer: one unit moves to the buyer. Single holds the NFT's guid, or why it failed. The
+        /// issued buy is used up either way.
         /// </summary>
         public SingleResultModel CompleteBuy(CompletePurchaseModel model, User user)
         {
             lock (_lock)
             {
-                string key = BuyKey(model.ListingGuid, user.UserName);
-                if (!_buys.TryGetValue(key, out IssuedBuy? buy) || model.TransactionHash != Signature(buy.Chain, buy.From, buy.Transaction))
+                DropLapsed();
+                if (!_buys.Remove(BuyKey(model.ListingGuid, user.UserName), out IssuedBuy? buy)
+                    || model.TransactionHash != Signature(buy.Chain, buy.From, buy.Transaction))
                 {
                     return new SingleResultModel { Single = "The transaction is not the one issued for this purchase." };
                 }
-                _buys.Remove(key);
                 if (FindListed(model.ListingGuid) is not { Listing: { } listing } nft)
                 {
                     return new SingleResultModel { Single = "This item is no longer for sale." };
@@ -203,6 +211,18 @@ namespace MarketServer
                 AddUnits(nft, user.UserName, 1);
                 return new SingleResultModel { IsSuccess = true, Single = nft.Guid };
             }
+        }
+
+        /// <summary>
+        /// Drops the mints and buys issued longer than IssuedLifetime ago. Call it under the lock.
+        /// </summary>
+        private void DropLapsed()
+        {
+            DateTime lapsed = DateTime.UtcNow - IssuedLifetime;
+            foreach (string key in _mints.Where(m => m.Value.Issued <= lapsed).Select(m => m.Key).ToList())
+                _mints.Remove(key);
+            foreach (string key in _buys.Where(b => b.Value.Issued <= lapsed).Select(b => b.Key).ToList())
+                _buys.Remove(key);
         }
 
         /// <summary>

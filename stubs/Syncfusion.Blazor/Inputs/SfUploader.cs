@@ -8,7 +8,7 @@ namespace Syncfusion.Blazor.Inputs
 {
     /// <summary>
     /// A file uploader: an input[type=file] in a container div; each chosen file within
-    /// MaxFileSize is posted to the SaveUrl of its UploaderAsyncSettings child as multipart
+    /// MaxFileSize and AllowedExtensions is posted to the SaveUrl of its UploaderAsyncSettings child as multipart
     /// form data under the field name ID, raising the events of its UploaderEvents child.
     /// </summary>
     public class SfUploader : ComponentBase
@@ -37,7 +37,8 @@ namespace Syncfusion.Blazor.Inputs
         public double MaxFileSize { get; set; } = double.MaxValue;
 
         /// <summary>
-        /// Comma-separated extensions offered by the file picker, e.g. ".png,.jpg".
+        /// Comma-separated extensions offered by the file picker, e.g. ".png,.jpg"; a file with
+        /// another extension (compared in any case) is reported by FileSelected but not posted.
         /// </summary>
         [Parameter]
         public string? AllowedExtensions { get; set; }
@@ -95,7 +96,7 @@ namespace Syncfusion.Blazor.Inputs
         }
 
         /// <summary>
-        /// Raises FileSelected, then posts each file within MaxFileSize.
+        /// Raises FileSelected, then posts each file within MaxFileSize and AllowedExtensions.
         /// </summary>
         private async Task OnChange(InputFileChangeEventArgs e)
         {
@@ -103,11 +104,14 @@ namespace Syncfusion.Blazor.Inputs
             files = chosen.Select(f => new FileInfo { Name = f.Name, Size = f.Size }).ToList();
             await (Events?.FileSelected ?? default).InvokeAsync(new SelectedEventArgs { FilesData = files });
 
-            foreach (var file in chosen.Where(f => f.Size <= MaxFileSize))
+            foreach (var file in chosen.Where(f => f.Size <= MaxFileSize && IsAllowed(f.Name)))
             {
                 await PostAsync(file);
             }
         }
+
+        private bool IsAllowed(string name) => string.IsNullOrWhiteSpace(AllowedExtensions)
+            || AllowedExtensions.Split(',').Any(e => e.Trim().Equals(Path.GetExtension(name), StringComparison.OrdinalIgnoreCase));
 
         /// <summary>
         /// Posts one file, raising Progressing as its bytes are read and Success on a success answer.
