@@ -5,9 +5,7 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using NFTMarket.Customer.Web.Client.Razor.Components;
-using NFTMarket.Customer.Web.Shared.Models.Api;
 using NFTMarket.Customer.Web.Shared.Models.Api.Buying;
-using NFTMarket.Customer.Web.Shared.Models.Api.Nfts;
 using Xunit;
 
 namespace NFTMarket.Customer.Web.Client.Tests
@@ -113,7 +111,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
 
             checkout.WaitForAssertion(() => Assert.Contains(ctx.JSInterop.Invocations["Privezo.ComponentsProcessor.ShowToast"],
                 i => Equals(i.Arguments[1], "Unable to complete purchase")), TimeSpan.FromSeconds(5));
-            Assert.False((await GridItem(server, "Field Notes")).IsPurchaseProcessing);
+            Assert.False((await server.GridItem("Field Notes")).IsPurchaseProcessing);
         }
 
         /// <summary>
@@ -126,19 +124,13 @@ namespace NFTMarket.Customer.Web.Client.Tests
             using var client = server.Client();
             await client.PostAsJsonAsync("api/purchase/getminthash", new CanBuyCheckRequestModel { ListingGuid = "b1000000-0000-4000-8000-000000000011" });
             await client.PostAsJsonAsync("api/purchase/getbuyhash", new CanBuyCheckRequestModel { ListingGuid = "b1000000-0000-4000-8000-000000000003" });
-            Assert.True((await GridItem(server, "Quiet Engine")).IsMintProcessing);
-            Assert.True((await GridItem(server, "Low Tide Loop")).IsPurchaseProcessing);
+            Assert.True((await server.GridItem("Quiet Engine")).IsMintProcessing);
+            Assert.True((await server.GridItem("Low Tide Loop")).IsPurchaseProcessing);
 
             server.Store.IssuedLifetime = TimeSpan.Zero;
 
-            Assert.False((await GridItem(server, "Quiet Engine")).IsMintProcessing);
-            Assert.False((await GridItem(server, "Low Tide Loop")).IsPurchaseProcessing);
-        }
-
-        private static async Task<NftItemGridModel> GridItem(MarketServerHost server, string name)
-        {
-            var response = await server.Client().PostAsJsonAsync("api/nftitems?count=0", new NftItemGridSearchModel { Name = name });
-            return (await response.Content.ReadFromJsonAsync<GridResultModel<NftItemGridModel>>())!.Items.Single();
+            Assert.False((await server.GridItem("Quiet Engine")).IsMintProcessing);
+            Assert.False((await server.GridItem("Low Tide Loop")).IsPurchaseProcessing);
         }
 
         private static async Task<IRenderedComponent<PrivezoNftCheckout>> OpenCheckout(BunitContext ctx, string listing)

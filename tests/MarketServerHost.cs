@@ -1,8 +1,11 @@
 extern alias server;
 
+using System.Net.Http.Json;
 using Bunit;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using NFTMarket.Customer.Web.Shared.Models.Api;
+using NFTMarket.Customer.Web.Shared.Models.Api.Nfts;
 
 namespace NFTMarket.Customer.Web.Client.Tests
 {
@@ -20,6 +23,15 @@ namespace NFTMarket.Customer.Web.Client.Tests
         /// A client of the server; its base address http://localhost/ is bUnit's base URI too.
         /// </summary>
         public HttpClient Client() => _factory.CreateClient();
+
+        /// <summary>
+        /// The grid's one item of that name, as the server shows it to the signed-in user.
+        /// </summary>
+        public async Task<NftItemGridModel> GridItem(string name)
+        {
+            var response = await Client().PostAsJsonAsync("api/nftitems?count=0", new NftItemGridSearchModel { Name = name });
+            return (await response.Content.ReadFromJsonAsync<GridResultModel<NftItemGridModel>>())!.Items.Single();
+        }
 
         public server::MarketServer.MarketStore Store => _factory.Services.GetRequiredService<server::MarketServer.MarketStore>();
 

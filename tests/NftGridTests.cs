@@ -1,11 +1,8 @@
-using System.Net.Http.Json;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using NFTMarket.Customer.Web.Client.Razor.Components.Nft;
 using NFTMarket.Customer.Web.Shared.Enums;
-using NFTMarket.Customer.Web.Shared.Models.Api;
-using NFTMarket.Customer.Web.Shared.Models.Api.Nfts;
 using Xunit;
 
 namespace NFTMarket.Customer.Web.Client.Tests
@@ -64,8 +61,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
 
             grid.WaitForAssertion(() => Assert.Equal("2", FavouriteButton(grid, "Dawn Over Ice").TextContent.Trim()), TimeSpan.FromSeconds(5));
             Assert.Contains("item-favorite--checked", FavouriteButton(grid, "Dawn Over Ice").ClassName);
-            var response = await server.Client().PostAsJsonAsync("api/nftitems?count=0", new NftItemGridSearchModel { Name = "Dawn Over Ice" });
-            var onServer = (await response.Content.ReadFromJsonAsync<GridResultModel<NftItemGridModel>>())!.Items.Single();
+            var onServer = await server.GridItem("Dawn Over Ice");
             Assert.True(onServer.IsFavorited);
             Assert.Equal(2, onServer.Favorites);
         }

@@ -8,8 +8,9 @@ namespace Syncfusion.Blazor.Inputs
 {
     /// <summary>
     /// A file uploader: an input[type=file] in a container div; each chosen file within
-    /// MaxFileSize and AllowedExtensions is posted to the SaveUrl of its UploaderAsyncSettings child as multipart
-    /// form data under the field name ID, raising the events of its UploaderEvents child.
+    /// MaxFileSize and AllowedExtensions is posted to the SaveUrl of its UploaderAsyncSettings
+    /// child as multipart form data under the field name ID, raising the events of its
+    /// UploaderEvents child.
     /// </summary>
     public class SfUploader : ComponentBase
     {
