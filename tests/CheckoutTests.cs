@@ -1,10 +1,13 @@
 using System.Net.Http.Json;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using NFTMarket.Customer.Web.Client.Razor.Components;
+using NFTMarket.Customer.Web.Shared.Enums;
 using NFTMarket.Customer.Web.Shared.Models.Api.Buying;
 using Xunit;
 
@@ -77,6 +80,41 @@ namespace NFTMarket.Customer.Web.Client.Tests
             chooser.FindAll("button.single-item").Last().Click();
 
             await AssertBoughtWithShareLinks(server, checkout, "Dawn Over Ice", DawnOverIce);
+        }
+
+        /// <summary>
+        /// A lata-minted Polygon listing bought with MetaMask, which is on Ethereum at first: the
+        /// wallet is switched to Polygon before it sends the mint, and then the buy.
+        /// </summary>
+        [Fact]
+        public async Task LataMintedPolygonListingIsMintedAndBoughtOnPolygonWithMetamask()
+        {
+            using var server = new MarketServerHost();
+            using var ctx = server.Context();
+            string chainId = "0x1";
+            ctx.JSInterop.Setup<string>("localStorage.getItem", i => Equals(i.Arguments[0], "EthActiveWallet")).SetResult(((int)WalletLogin.MetaMask).ToString());
+            ctx.JSInterop.Setup<string>("Privezo.MetamaskProcessor.Connect").SetResult("0x9592f857576c4ea0aa6401e8252028c2a8b97a3d");
+            ctx.JSInterop.AddInvocationHandler(new Answer<bool>("Privezo.MetamaskProcessor.SwitchToChain", i =>
+            {
+                chainId = (string)i.Arguments[0]!;
+                return true;
+            }));
+            // Sends as the wallet stand-in does: "0x" + sha256hex(chainId + "|" + from + "|" + data).
+            ctx.JSInterop.AddInvocationHandler(new Answer<string>("Privezo.MetamaskProcessor.Send", i =>
+            {
+                JsonNode tx = JsonNode.Parse((string)i.Arguments[0]!)!["params"]![0]!;
+                string hash = Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes($"{chainId}|{tx["from"]}|{tx["data"]}")));
+                return JsonSerializer.Serialize(new { jsonrpc = "2.0", result = "0x" + hash });
+            }));
+            var checkout = await OpenCheckout(ctx, "b1000000-0000-4000-8000-000000000010");
+
+            checkout.Find(".modal--make-purchase form").Submit();
+
+            checkout.WaitForAssertion(() =>
+            {
+                Assert.Contains("show", checkout.Find(".modal--success-message").ClassName);
+                Assert.Contains("You bought Copper Field", checkout.Find(".modal--success-message .modal-title").TextContent);
+            }, TimeSpan.FromSeconds(5));
         }
 
         [Theory]
@@ -153,6 +191,15 @@ namespace NFTMarket.Customer.Web.Client.Tests
             }, TimeSpan.FromSeconds(5));
             var response = await server.Client().PostAsJsonAsync("api/purchase/canbuy", new CanBuyCheckRequestModel { ListingGuid = listing });
             Assert.Equal(4, (await response.Content.ReadFromJsonAsync<CanBuyCheckRequestModel>())!.QuantityAvailable);
+        }
+
+        /// <summary>
+        /// Answers one script function with what the given function makes of the call.
+        /// </summary>
+        private sealed class Answer<T>(string identifier, Func<JSRuntimeInvocation, T> answer)
+            : JSRuntimeInvocationHandlerBase<T>(i => i.Identifier == identifier, false)
+        {
+            protected override Task<T> HandleAsync(JSRuntimeInvocation invocation) => Task.FromResult(answer(invocation));
         }
 
         /// <summary>

@@ -99,6 +99,30 @@ namespace NFTMarket.Customer.Web.Client.Tests
             Assert.Equal(new object[] { "warningToast", "Check your input for errors" }, ctx.JSInterop.VerifyInvoke("Privezo.ComponentsProcessor.ShowToast").Arguments);
         }
 
+        /// <summary>
+        /// Letters in a number box give the parse message; the radio shows and sets its bool; the
+        /// switch's label points at its box.
+        /// </summary>
+        [Fact]
+        public void InputsParseTextBindTheRadioAndLinkTheSwitchLabel()
+        {
+            using var ctx = TestHost.Create();
+            var form = ctx.Render<InputsForm>();
+
+            form.Find("input.form-control").Change("ten");
+            Assert.Equal("Quantity field isn't valid.", form.Find(".validation-message").TextContent);
+            Assert.Equal(1, form.Instance.Model.Quantity);
+
+            Assert.False(form.Find("input[type=radio]").HasAttribute("checked"));
+            form.Find("input[type=radio]").Change("true");
+            Assert.True(form.Instance.Model.IsOnStellar);
+            Assert.True(form.Find("input[type=radio]").HasAttribute("checked"));
+
+            var box = form.Find(".switcher input[type=checkbox]");
+            Assert.StartsWith("inp", box.Id);
+            Assert.Equal(box.Id, form.Find(".switcher label").GetAttribute("for"));
+        }
+
         public class FormModel
         {
             public string Name { get; set; } = "ab";

@@ -1,12 +1,15 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using Bunit;
+using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
 using NFTMarket.Customer.Web.Client.Razor.Components;
 using NFTMarket.Customer.Web.Client.Razor.Processors;
 using NFTMarket.Customer.Web.Shared.Enums;
+using NFTMarket.Customer.Web.Shared.Models.Api.Profile;
+using NFTMarket.Customer.Web.Shared.Models.Create;
 using Xunit;
 
 namespace NFTMarket.Customer.Web.Client.Tests
@@ -51,6 +54,19 @@ namespace NFTMarket.Customer.Web.Client.Tests
             var signedIn = ctx.Render<PrivezoAlreadySignedIn>(p => p.Add(x => x.Chain, Blockchain.Polygon));
 
             signedIn.WaitForAssertion(() => Assert.EndsWith("Polygon using MetaMask", signedIn.Find("p").TextContent.Trim()));
+        }
+
+        [Fact]
+        public void PreviewIsHeldInTheProgressIndicatorWhilePreviewing()
+        {
+            using var ctx = TestHost.Create();
+
+            var preview = ctx.Render<PrivezoNftItemPreview>(p => p.Add(x => x.Model, new CreateSingleModel())
+                .Add(x => x.ModelUserProfile, new UserProfileModel()).Add(x => x.IsPreviewingNft, true));
+
+            var indicator = preview.FindComponent<HxProgressIndicator>();
+            Assert.True(indicator.Instance.InProgress);
+            Assert.Contains("Upload your asset to preview", indicator.Find(".item-preview").TextContent);
         }
 
         [Fact]

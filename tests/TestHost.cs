@@ -37,4 +37,16 @@ namespace NFTMarket.Customer.Web.Client.Tests
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             => Task.FromResult(new HttpResponseMessage(status));
     }
+
+    /// <summary>
+    /// Fails every request a moment after it is sent, as a lost connection does.
+    /// </summary>
+    public class OfflineHandler : HttpMessageHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            await Task.Delay(50, cancellationToken);
+            throw new HttpRequestException("offline");
+        }
+    }
 }

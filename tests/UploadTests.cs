@@ -1,3 +1,4 @@
+using System.Net;
 using Bunit;
 using Microsoft.AspNetCore.Components.Forms;
 using NFTMarket.Customer.Web.Client.Razor.Components;
@@ -39,6 +40,22 @@ namespace NFTMarket.Customer.Web.Client.Tests
 
             upload.WaitForAssertion(() => Assert.Equal(
                 new object[] { "warningToast", "File size exceeds limit of 1 KB" },
+                ctx.JSInterop.VerifyInvoke("Privezo.ComponentsProcessor.ShowToast").Arguments), TimeSpan.FromSeconds(5));
+            Assert.DoesNotContain("show", upload.Find(".modal--file-upload").ClassName);
+            Assert.Null(url);
+        }
+
+        [Fact]
+        public void FailedUploadClosesTheDialogWithAnError()
+        {
+            using var ctx = TestHost.Create(new HttpClient(new StatusHandler(HttpStatusCode.InternalServerError)) { BaseAddress = new Uri("http://localhost/") });
+            string? url = null;
+            var upload = RenderUpload(ctx, _ => { }, u => url = u);
+
+            upload.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("hello market", "note.txt"));
+
+            upload.WaitForAssertion(() => Assert.Equal(
+                new object[] { "errorToast", "Unable to save your file" },
                 ctx.JSInterop.VerifyInvoke("Privezo.ComponentsProcessor.ShowToast").Arguments), TimeSpan.FromSeconds(5));
             Assert.DoesNotContain("show", upload.Find(".modal--file-upload").ClassName);
             Assert.Null(url);

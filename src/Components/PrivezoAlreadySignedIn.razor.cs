@@ -82,17 +82,18 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
 
         public async Task UpdateMessage()
         {
-            // Chains without a case here leave loggedInWallet null, and no wallet name is shown.
+            // Chains without a case here, and a chain with no stored wallet, leave loggedInWallet
+            // null, and no wallet name is shown.
             switch (Chain)
             {
                 case Blockchain.Stellar:
-                    loggedInWallet = await LocalStorage.GetItemAsync<WalletLogin>("StellActiveWallet");
+                    loggedInWallet = await LocalStorage.GetItemAsync<WalletLogin?>("StellActiveWallet");
                     break;
                 case Blockchain.Ethereum:
-                    loggedInWallet = await LocalStorage.GetItemAsync<WalletLogin>("EthActiveWallet");
+                    loggedInWallet = await LocalStorage.GetItemAsync<WalletLogin?>("EthActiveWallet");
                     break;
                 case Blockchain.Polygon:
-                    loggedInWallet = await LocalStorage.GetItemAsync<WalletLogin>("PolyActiveWallet");
+                    loggedInWallet = await LocalStorage.GetItemAsync<WalletLogin?>("PolyActiveWallet");
                     break;
             }
 

@@ -230,11 +230,16 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                     // during the callback, not only after it.
                     StateHasChanged();
 
-                    await OnClick.InvokeAsync();
-                    // Not in a finally block, so if the callback throws the button stays disabled
-                    // and busy.
-                    IsProcessing = false;
-                    StateHasChanged();
+                    try
+                    {
+                        await OnClick.InvokeAsync();
+                    }
+                    finally
+                    {
+                        // Also when the callback throws, so the button takes clicks again.
+                        IsProcessing = false;
+                        StateHasChanged();
+                    }
                 }
             }
         }

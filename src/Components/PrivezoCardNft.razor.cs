@@ -88,11 +88,10 @@ public class PrivezoCardNft : PrivezoControlBase
                         result = "img/internal/audio/audio-beat-1.svg";
                         break;
                     // Video tiles get no poster image. Their source URL carries the media fragment
-                    // "#t=0.001", which starts playback just past zero so a frame from the clip is
-                    // shown instead.
+                    // "#t=0.001" (added where the source is rendered), which starts playback just
+                    // past zero so a frame from the clip is shown instead.
                     case NftItemCategory.Video:
                         result = string.Empty;
-                        Model.MediaUrl += "#t=0.001";
                         break;
                     case NftItemCategory.Document:
                         result = "/img/internal/pdficon.png";

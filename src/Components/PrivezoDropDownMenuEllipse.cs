@@ -30,8 +30,8 @@ public class PrivezoDropDownMenuEllipse : PrivezoControlBase
   protected string CssMenuAlign { get; set; }
 
   /// <summary>
-  /// CssClass and CssMenuAlign are computed from parameters once, but this render tree never uses
-  /// them; the list always carries dropdown-menu-end.
+  /// CssClass and CssMenuAlign are computed from parameters once; this render tree uses only
+  /// CssMenuAlign, on the list.
   /// </summary>
   protected override void OnInitialized()
   {
@@ -61,7 +61,7 @@ public class PrivezoDropDownMenuEllipse : PrivezoControlBase
         break;
 
       case DropDownMenuAlign.Right:
-        CssMenuAlign = "dropdown-menu-right";
+        CssMenuAlign = "dropdown-menu-end";
         break;
     }
   }
@@ -90,7 +90,7 @@ public class PrivezoDropDownMenuEllipse : PrivezoControlBase
     builder.CloseElement();
     builder.AddMarkupContent(9, "\n    ");
     builder.OpenElement(10, "ul");
-    builder.AddAttribute(11, "class", "dropdown-menu dropdown-menu-end");
+    builder.AddAttribute(11, "class", "dropdown-menu " + CssMenuAlign);
     builder.AddElementReferenceCapture(12, value => Element = value);
     builder.AddContent(13, DropDownMenu);
     builder.CloseElement();

@@ -30,7 +30,7 @@ public class PrivezoDropDownSearch : PrivezoControlBase
   protected string CssMenuAlign { get; set; }
 
   /// <summary>
-  /// The size and alignment classes are built once here and not read by the render tree.
+  /// The size and alignment classes are built once here; the render tree reads only the alignment.
   /// </summary>
   protected override void OnInitialized()
   {
@@ -60,7 +60,7 @@ public class PrivezoDropDownSearch : PrivezoControlBase
         break;
 
       case DropDownMenuAlign.Right:
-        CssMenuAlign = "dropdown-menu-right";
+        CssMenuAlign = "dropdown-menu-end";
         break;
     }
   }
@@ -88,7 +88,7 @@ public class PrivezoDropDownSearch : PrivezoControlBase
     // A div rather than ul holds the menu, so DropDownMenu can supply any content, not just list
     // items.
     builder.OpenElement(9, "div");
-    builder.AddAttribute(10, "class", "dropdown-menu dropdown-menu-end");
+    builder.AddAttribute(10, "class", "dropdown-menu " + CssMenuAlign);
     builder.AddElementReferenceCapture(11, value => Element = value);
     builder.AddContent(12, DropDownMenu);
     builder.CloseElement();

@@ -233,8 +233,10 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             if (firstRender)
             {
                 // Runs only after the first render because the element id and the date-range
-                // script both need the rendered DOM.
+                // script both need the rendered DOM. The render that follows gives the switch its
+                // id.
                 await CreateComponent();
+                StateHasChanged();
             }
         }
 
@@ -271,8 +273,8 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             // fresh "inp…" id is generated.
             if (string.IsNullOrWhiteSpace(InputElement.Id))
             {
-                // InputId is only set after the first render, so the switch label's "for"
-                // attribute is empty on that first render until the component renders again.
+                // InputId is only set after the first render, so the switch and its label's "for"
+                // attribute have no id on that first render until the component renders again.
                 InputId = $"inp{Guid.NewGuid():N}";
             }
             else
@@ -312,13 +314,13 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                     builder.AddAttribute(8, "class", "switcher switcher--v2 m-2");
                     builder.OpenElement(9, "input");
                     builder.AddAttribute(10, "type", "checkbox");
+                    // A caller's own id replaces InputId, and the label then links to nothing.
+                    builder.AddAttribute(11, "id", InputId);
                     builder.AddMultipleAttributes(11, AdditionalAttributes);
                     AddValueBinding(builder, 12, "checked");
                     builder.CloseElement();
                     builder.AddMarkupContent(14, "\n            ");
                     builder.OpenElement(15, "label");
-                    // Points at InputId, but the checkbox above is given no id by this code, so
-                    // the link only works if the caller passes a matching id attribute.
                     builder.AddAttribute(16, "for", InputId);
                     builder.CloseElement();
                     builder.CloseElement();
@@ -331,6 +333,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                     builder.AddAttribute(20, "type", "checkbox");
                     builder.AddAttribute(21, "data-on", SwitchOnText);
                     builder.AddAttribute(22, "data-off", SwitchOffText);
+                    builder.AddAttribute(23, "id", InputId);
                     builder.AddMultipleAttributes(23, AdditionalAttributes);
                     AddValueBinding(builder, 24, "checked");
                     builder.CloseElement();
@@ -377,9 +380,11 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                 builder.AddAttribute(50, "class", "form-radio-field");
                 builder.AddAttribute(51, "type", "radio");
                 builder.AddMultipleAttributes(52, AdditionalAttributes);
-                // The bound value is written to "value" rather than "checked", so the radio's
-                // checked state is not driven by CurrentValue.
-                AddValueBinding(builder, 53, "value");
+                // Bound to a bool like the checkbox: checked follows it, and selecting the radio
+                // sets it (a radio's change event carries its value, not checked).
+                builder.AddAttribute(53, "checked", BindConverter.FormatValue(CurrentValue));
+                builder.AddAttribute(54, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, () => CurrentValue = (TModel)(object)true));
+                builder.SetUpdatesAttributeName("checked");
                 builder.CloseElement();
                 builder.AddMarkupContent(55, "\n        <i class=\"form-radio-button\"></i>\n        ");
                 builder.OpenElement(56, "span");
@@ -479,12 +484,22 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
 
         /// <summary>
         /// Uses two sequence numbers, sequence and sequence + 1, so callers leave a gap after each
-        /// binding. Changes go through CurrentValue, which parses and notifies the EditContext.
+        /// binding. A "checked" box writes CurrentValue; text goes through CurrentValueAsString,
+        /// which parses it and, when it does not parse, puts the parse message on the field. Both
+        /// notify the EditContext.
         /// </summary>
         private void AddValueBinding(RenderTreeBuilder builder, int sequence, string attributeName)
         {
-            builder.AddAttribute(sequence, attributeName, BindConverter.FormatValue(CurrentValue));
-            builder.AddAttribute(sequence + 1, "onchange", EventCallback.Factory.CreateBinder<TModel>(this, value => CurrentValue = value, CurrentValue));
+            if (attributeName == "checked")
+            {
+                builder.AddAttribute(sequence, attributeName, BindConverter.FormatValue(CurrentValue));
+                builder.AddAttribute(sequence + 1, "onchange", EventCallback.Factory.CreateBinder<TModel>(this, value => CurrentValue = value, CurrentValue));
+            }
+            else
+            {
+                builder.AddAttribute(sequence, attributeName, CurrentValueAsString);
+                builder.AddAttribute(sequence + 1, "onchange", EventCallback.Factory.CreateBinder<string>(this, value => CurrentValueAsString = value, CurrentValueAsString));
+            }
             // Lets the renderer update this attribute in place when the DOM value changes, keeping
             // the UI and the bound value in step.
             builder.SetUpdatesAttributeName(attributeName);

@@ -11,7 +11,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
     /// Shows the selected MetaMask account, a connect button, or an install prompt, depending on
     /// provider state.
     /// </summary>
-    public class PrivezoMetamask : ComponentBase
+    public class PrivezoMetamask : ComponentBase, IDisposable
     {
         [Inject]
         private IEthereumHostProvider _metamaskHostProvider { get; set; }
@@ -59,7 +59,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             if (firstRender)
             {
                 // Subscribed before the availability check so an account change during the check
-                // is not missed. The handler is never removed.
+                // is not missed. Dispose removes the handler.
                 _metamaskHostProvider.SelectedAccountChanged += MetamaskHostProvider_SelectedAccountChanged;
                 MetamaskAvailable = await _metamaskHostProvider.CheckProviderAvailabilityAsync();
                 
@@ -77,6 +77,11 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             
             
             StateHasChanged();
+        }
+
+        public void Dispose()
+        {
+            _metamaskHostProvider.SelectedAccountChanged -= MetamaskHostProvider_SelectedAccountChanged;
         }
 
         protected async Task EnableEthereumAsync()

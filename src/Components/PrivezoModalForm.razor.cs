@@ -62,6 +62,8 @@ public partial class PrivezoModalForm<TModel> : PrivezoControlBase
                     break;
             }
             await ComponentsProc.CreateModal(DivDialog);
+            // The size and location classes reach the markup only through a render.
+            StateHasChanged();
         }
     }
     /// <summary>

@@ -199,9 +199,11 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             {
                 NavManager.NavigateTo("/");
             }
-
-            string itemUrl = await GetItemUrl(true);
-            NavManager.NavigateTo(itemUrl);
+            else
+            {
+                string itemUrl = await GetItemUrl(true);
+                NavManager.NavigateTo(itemUrl);
+            }
 
             // The parent is notified after navigation has been requested.
             if (CheckoutSuccesful.HasDelegate)
@@ -329,18 +331,15 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                             // mint step is skipped and the flow goes straight to the buy step.
                             if ((CheckoutModel.Chain == Blockchain.Ethereum || CheckoutModel.Chain == Blockchain.Polygon) && await LocalStorage.GetItemAsync<WalletLogin>("EthActiveWallet") == WalletLogin.MetaMask)
                             {
-                                if (CheckoutModel.Chain == Blockchain.Ethereum)
+                                // MetaMask is switched to the listing's chain, so the mint is
+                                // sent on that network.
+                                bool isSwitched = await InteropProcessor.MetaMaskSwitchToChain(CheckoutModel.ChainId);
+                                if (!isSwitched)
                                 {
-                                    // The chain switch happens only for Ethereum. For Polygon,
-                                    // MetaMask is connected without switching.
-                                    bool isSwitched = await InteropProcessor.MetaMaskSwitchToChain(CheckoutModel.ChainId);
-                                    if (!isSwitched)
-                                    {
-                                        // unable to switch chain
-                                        await ShowFailure();
-                                        await ComponentsProc.ShowToast(ToastType.Info, "Ensure Polygon network is configured in your wallet");
-                                        return;
-                                    }
+                                    // unable to switch chain
+                                    await ShowFailure();
+                                    await ComponentsProc.ShowToast(ToastType.Info, "Ensure Polygon network is configured in your wallet");
+                                    return;
                                 }
 
                                 string mmAccount = await InteropProcessor.MetaMaskConnect();
@@ -544,6 +543,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                                         else
                                         {
                                             await ShowFailure();
+                                            return;
                                         }
                                     }
                                     break;
@@ -552,9 +552,9 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
                             }
                         }
 
-                        // An empty result covers every path that produced no signature: an unknown
-                        // Stellar wallet, a non-MetaMask Ethereum wallet, a failed submit, or the
-                        // signing step being skipped.
+                        // An empty result covers every other path that produced no signature: an
+                        // unknown Stellar wallet, a non-MetaMask Ethereum wallet, or the signing step
+                        // being skipped.
                         if (string.IsNullOrWhiteSpace(signedTransaction))
                         {
                             await ShowFailure();

@@ -1,3 +1,4 @@
+using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using NFTMarket.Customer.Web.Shared.Models.Api.Nfts;
@@ -86,31 +87,33 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
         {
             // Sequence numbers are fixed literals, and each branch below uses its own numbers so
             // the renderer can diff them correctly.
-            builder.OpenElement(0, "HxProgressIndicator");
+            builder.OpenComponent<HxProgressIndicator>(0);
             builder.AddAttribute(1, "InProgress", IsPreviewingNft);
-
-            builder.OpenElement(2, "div");
-            builder.AddAttribute(3, "class", "item-preview");
-            builder.AddMarkupContent(4, "<div class=\"title\">Preview</div>");
-
-            // A null, empty or whitespace blob name means no asset has been uploaded yet, so the
-            // upload prompt is shown instead of the card. Model and Model.Step3 must be non-null
-            // before this point.
-            if (string.IsNullOrWhiteSpace(Model.Step3.NftBlobName))
+            builder.AddAttribute(9, "ChildContent", (RenderFragment)(content =>
             {
-                builder.AddMarkupContent(5, EmptyPreviewMarkup);
-            }
-            else
-            {
-                builder.OpenComponent<PrivezoCardNft>(6);
-                builder.AddAttribute(7, "Model", PreviewModel);
-                builder.AddAttribute(8, "IsPreview", true);
-                builder.CloseComponent();
-            }
+                content.OpenElement(2, "div");
+                content.AddAttribute(3, "class", "item-preview");
+                content.AddMarkupContent(4, "<div class=\"title\">Preview</div>");
 
-            // Closes the item-preview div, then the outer progress element.
-            builder.CloseElement();
-            builder.CloseElement();
+                // A null, empty or whitespace blob name means no asset has been uploaded yet, so
+                // the upload prompt is shown instead of the card. Model and Model.Step3 must be
+                // non-null before this point.
+                if (string.IsNullOrWhiteSpace(Model.Step3.NftBlobName))
+                {
+                    content.AddMarkupContent(5, EmptyPreviewMarkup);
+                }
+                else
+                {
+                    content.OpenComponent<PrivezoCardNft>(6);
+                    content.AddAttribute(7, "Model", PreviewModel);
+                    content.AddAttribute(8, "IsPreview", true);
+                    content.CloseComponent();
+                }
+
+                // Closes the item-preview div; the progress indicator is closed below.
+                content.CloseElement();
+            }));
+            builder.CloseComponent();
         }
     }
 }

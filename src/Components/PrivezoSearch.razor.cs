@@ -41,7 +41,12 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
             await ToggleProcessing(true);
             // While the request runs, mobile keeps the results panel class and desktop clears it.
             ResultCss = AppSettings.IsMobile ? "mobile-result-show" : string.Empty;
-            SearchResult = await DataClient.Get<SearchResultModel>($"api/search/all/{SearchText}", false);
+            string searchedText = SearchText;
+            SearchResultModel result = await DataClient.Get<SearchResultModel>($"api/search/all/{Uri.EscapeDataString(searchedText)}", false);
+            // The text changed or was cleared while the request ran: the newer input decides.
+            if (searchedText != SearchText)
+                return;
+            SearchResult = result;
             // A null result leaves ResultCss as set above, and the results panel is not rendered.
             if (SearchResult is not null)
                 ResultCss = "form-search-wrapper " + (AppSettings.IsMobile ? "mobile-result-show" : "result-show") + " keyup";

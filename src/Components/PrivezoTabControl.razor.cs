@@ -22,12 +22,15 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
         public ElementReference ElementButton { get; set; }
         public ElementReference Element { get; set; }
 
-        private bool IsShown { get; set; }
+        /// <summary>
+        /// The content starts shown ("collapse show" below).
+        /// </summary>
+        private bool IsShown { get; set; } = true;
 
         /// <summary>
         /// Kept in step with IsShown: "collapsed" exactly when IsShown is false.
         /// </summary>
-        private string CollapsedCss { get; set; } = "collapsed";
+        private string CollapsedCss { get; set; } = string.Empty;
         /// <summary>
         /// Flips the state, then has ComponentsProc toggle the content element. The content div's
         /// classes are fixed in the render tree, so the fold itself is left to that call.

@@ -11,7 +11,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components;
 
 /// <summary>
 /// Wraps an input that a script tag library attaches to after the first render; the script reports
-/// edits back through the static TagOnSelectedTag entry point.
+/// edits back to this instance's TagOnSelectedTag.
 /// </summary>
 public class PrivezoTagify : ComponentBase, IDisposable
 {
@@ -71,15 +71,13 @@ public class PrivezoTagify : ComponentBase, IDisposable
     #region -- JSInvokable methods --
         
     [JSInvokable]
-    public static Task TagOnSelectedTag(string json)
+    public Task TagOnSelectedTag(string json)
     {
         // Blank or null JSON, or JSON that deserializes to null, yields an empty list rather than
         // an exception.
         var tags = string.IsNullOrWhiteSpace(json) ? new List<string>() :
             JsonSerializer.Deserialize<List<TagifyData>>(json)?.Select(a => a.Value).ToList() ?? new List<string>();
 
-        // The action is static, so with several instances on a page it points at whichever one ran
-        // CreateComponent last, and edits from any of them land there.
         GetTagifyAction?.Invoke(tags);
         
         return Task.CompletedTask;
@@ -97,9 +95,10 @@ public class PrivezoTagify : ComponentBase, IDisposable
     
     private async Task CreateComponent()
     {
-        await ComponentsProc.CreateTags(InputElement, Tags);
+        dotNetHelper = DotNetObjectReference.Create(this);
+        await ComponentsProc.CreateTags(InputElement, Tags, dotNetHelper);
         // Assigned only after CreateTags completes, so any report that arrives from script before
-        // then goes to a previously registered handler or is dropped.
+        // then is dropped.
         GetTagifyAction = async tags =>
         {
             // Goes through the setter so SelectedTags stays in step before the parent is notified.
@@ -121,7 +120,7 @@ public class PrivezoTagify : ComponentBase, IDisposable
     
     #region -- Parameter properties --
     [Parameter]
-    public static Action<List<string>> GetTagifyAction { get; set; }
+    public Action<List<string>> GetTagifyAction { get; set; }
     #endregion
     
     #region -- Dispose objects --
@@ -163,6 +162,7 @@ public class PrivezoTagify : ComponentBase, IDisposable
         builder.OpenElement(12, "div");
         builder.AddAttribute(13, "class", "item-inner-content");
         builder.OpenElement(14, "input");
+        builder.AddAttribute(15, "id", TxtForId);
         builder.AddAttribute(15, "placeholder", Placeholder);
         builder.AddAttribute(16, "class", "form-control " + CssClass);
         builder.AddAttribute(17, "value", BindConverter.FormatValue(SelectedTags));

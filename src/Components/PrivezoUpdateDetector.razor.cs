@@ -9,10 +9,11 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
     /// <summary>
     /// Shows an update toast once script code reports that a new version is available.
     /// </summary>
-    public class PrivezoUpdateDetector : ComponentBase
+    public class PrivezoUpdateDetector : ComponentBase, IDisposable
     {
         [Inject] private IJSRuntime _jsRuntime { get; set; }
         private bool isNewVersionAvailable = false;        
+        private DotNetObjectReference<PrivezoUpdateDetector> objRef;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -35,9 +36,15 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components
         private async Task RegisterForNotification()
         {
             // pass current component instance
-            // to handle notification's callback
+            // to handle notification's callback; Dispose releases it
+            objRef = DotNetObjectReference.Create(this);
             await _jsRuntime
-              .InvokeAsync<object>("registerForUpdate", DotNetObjectReference.Create(this), nameof(OnUpdateAvailable));
+              .InvokeAsync<object>("registerForUpdate", objRef, nameof(OnUpdateAvailable));
+        }
+
+        public void Dispose()
+        {
+            objRef?.Dispose();
         }
 
         /// <summary>

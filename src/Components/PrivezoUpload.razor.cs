@@ -105,11 +105,14 @@ public class PrivezoUpload : ComponentBase
                     {
                         foreach (var header in keyValues)
                         {
-                            // Splitting on ':' keeps only the text up to a second colon in the
-                            // value, and a line with no colon throws, which the empty catch
-                            // swallows.
-                            var key = header.Split(':')[0];
-                            var value = header.Split(':')[1].Trim();
+                            // Splits at the first ':' only; a line with no colon is no header.
+                            var pair = header.Split(':', 2);
+                            if (pair.Length < 2)
+                            {
+                                continue;
+                            }
+                            var key = pair[0];
+                            var value = pair[1].Trim();
                             // The header name is compared without regard to case; its value is
                             // base64 text holding the JSON of a TempFileModel.
                             if (key.ToLower().Equals("FileUploaded".ToLower()))
@@ -145,7 +148,7 @@ public class PrivezoUpload : ComponentBase
             }
             catch (Exception ex)
             {
-                // ignored
+                await ComponentsProc.ShowToast(ToastType.Error, "Unable to save your file");
             }
             finally
             {
@@ -153,6 +156,16 @@ public class PrivezoUpload : ComponentBase
                 // after a success event.
                 await ModalUploading.CloseModal();
             }
+        }
+
+        /// <summary>
+        /// The upload failed on the server or on the way: the dialog, which has no close button, is
+        /// closed.
+        /// </summary>
+        private async Task FailureHandler(FailureEventArgs args)
+        {
+            await ComponentsProc.ShowToast(ToastType.Error, "Unable to save your file");
+            await ModalUploading.CloseModal();
         }
 
         /// <summary>
@@ -173,7 +186,7 @@ public class PrivezoUpload : ComponentBase
             builder.AddElementReferenceCapture(2, element => divUploadCover = element);
             builder.OpenComponent<SfUploader>(3);
             builder.AddAttribute(4, "ID", "UploadFiles");
-            builder.AddAttribute(5, "Multiple", "false");
+            builder.AddAttribute(5, "Multiple", false);
             builder.AddAttribute(6, "MaxFileSize", (double)MaxFileSize);
             builder.AddAttribute(7, "AllowedExtensions", AllowedExtensions);
             builder.AddAttribute(8, "ShowFileList", false);
@@ -188,6 +201,7 @@ public class PrivezoUpload : ComponentBase
                 uploaderBuilder.AddAttribute(15, "FileSelected", EventCallback.Factory.Create<SelectedEventArgs>(this, FileSelected));
                 uploaderBuilder.AddAttribute(16, "Progressing", EventCallback.Factory.Create<ProgressEventArgs>(this, UploadProgressing));
                 uploaderBuilder.AddAttribute(17, "Success", EventCallback.Factory.Create<SuccessEventArgs>(this, SuccessHandler));
+                uploaderBuilder.AddAttribute(17, "OnFailure", EventCallback.Factory.Create<FailureEventArgs>(this, FailureHandler));
                 uploaderBuilder.CloseComponent();
                 uploaderBuilder.AddMarkupContent(18, "\n        ");
                 uploaderBuilder.OpenComponent<UploaderTemplates>(19);

@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
+using NFTMarket.Customer.Web.Client.Razor.Components;
 using NFTMarket.Customer.Web.Client.Razor.Globals.Enums;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -204,7 +205,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Processors
 
         public async Task CreateVideo(ElementReference elementToCheck) => await _interopProcessor.JsRuntime.InvokeVoidAsync(_interopProcessor.GetFunctionName("ComponentsProcessor.InitializeVideo"), elementToCheck);
 
-        public async Task CreateTags(ElementReference elementToCheck, List<string> tags) => await _interopProcessor.JsRuntime.InvokeVoidAsync(_interopProcessor.GetFunctionName("ComponentsProcessor.CreateTags"), elementToCheck, tags);
+        public async Task CreateTags(ElementReference elementToCheck, List<string> tags, DotNetObjectReference<PrivezoTagify> dotNetHelper) => await _interopProcessor.JsRuntime.InvokeVoidAsync(_interopProcessor.GetFunctionName("ComponentsProcessor.CreateTags"), elementToCheck, tags, dotNetHelper);
 
         /// <summary>
         /// This and the next two call SiteProcessor functions rather than ComponentsProcessor ones.

@@ -1,4 +1,6 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using NFTMarket.Customer.Web.Client.Razor.Components;
 using NFTMarket.Customer.Web.Client.Razor.Globals.Enums;
 
 namespace NFTMarket.Customer.Web.Client.Razor.Processors
@@ -17,7 +19,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Processors
         Task DropdownToggle(ElementReference elementToCheck);
         Task AccordionToggle(ElementReference elementToCheck);
         Task ScrollToItem(string elementId);
-        Task CreateTags(ElementReference elementToCheck, List<string> tags);
+        Task CreateTags(ElementReference elementToCheck, List<string> tags, DotNetObjectReference<PrivezoTagify> dotNetHelper);
         Task DateRangePickerCreate(string inputElement);
         Task CreateVideo(ElementReference elementToCheck);
         Task ClickUpload(ElementReference container);

@@ -209,9 +209,11 @@ namespace NFTMarket.Customer.Web.Client.Razor.Processors
                     response = JsonConvert.DeserializeObject<RpcResponseMessage>(retval);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                // The call failed, the user refused or the reply is no JSON: an error response
+                // tells the caller so, and why.
+                response = new RpcResponseMessage(message.Id, new RpcError { Message = ex.Message });
             }
 
             return response;

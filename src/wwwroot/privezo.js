@@ -110,11 +110,11 @@
         },
 
         // The input's value is already the JSON [{"value":..}] that Tagify reads; it is set again
-        // from tags so that the two agree.
-        CreateTags(el, tags) {
+        // from tags so that the two agree. Edits go back to the component that created the tags.
+        CreateTags(el, tags, component) {
             el.value = JSON.stringify((tags || []).map(value => ({ value })));
             const tagify = new Tagify(el);
-            tagify.on('change', () => DotNet.invokeMethodAsync('NFTMarket.Customer.Web.Client.Razor', 'TagOnSelectedTag',
+            tagify.on('change', () => component.invokeMethodAsync('TagOnSelectedTag',
                 JSON.stringify(tagify.value.map(tag => ({ value: tag.value })))));
         },
 

@@ -14,7 +14,8 @@ namespace MarketServer
     /// The purchase steps, in the checkout's order: canbuy, then for an item not minted yet
     /// getminthash and savemint (EVM) or savestellarbc (Stellar buyer's choice), then getbuyhash
     /// and completebuy. Transactions are checked the way the wallet stand-in signs them:
-    /// Stellar: tx + "." + sha256hex(address + "|" + tx); EVM: "0x" + sha256hex(lower(address) + "|" + data).
+    /// Stellar: tx + "." + sha256hex(address + "|" + tx); EVM: "0x" + sha256hex(chainId + "|" + lower(address) + "|" + data),
+    /// with the id of the chain that the wallet sent it on.
     /// </summary>
     public partial class MarketStore
     {
@@ -308,12 +309,13 @@ namespace MarketServer
         }
 
         /// <summary>
-        /// What the wallet stand-in answers when it signs the transaction for that address.
+        /// What the wallet stand-in answers when it signs the transaction for that address on that
+        /// chain.
         /// </summary>
-        private static string Signature(Blockchain chain, string address, string transaction)
+        private string Signature(Blockchain chain, string address, string transaction)
             => chain == Blockchain.Stellar
                 ? transaction + "." + Sha256Hex(address + "|" + transaction)
-                : "0x" + Sha256Hex(address.ToLowerInvariant() + "|" + transaction);
+                : "0x" + Sha256Hex(_data.Chains[chain].ChainId + "|" + address.ToLowerInvariant() + "|" + transaction);
 
         private static string Sha256Hex(string text) => Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(text)));
 

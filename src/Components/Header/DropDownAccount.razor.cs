@@ -53,7 +53,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Header
             switch (MenuAlign)
             {
                 case DropDownMenuAlign.Left: CssMenuAlign = string.Empty; break;
-                case DropDownMenuAlign.Right: CssMenuAlign = "dropdown-menu-right"; break;
+                case DropDownMenuAlign.Right: CssMenuAlign = "dropdown-menu-end"; break;
             }
         }
 
@@ -93,7 +93,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Header
             builder.AddMarkupContent(9, "\n    ");
 
             builder.OpenElement(10, "div");
-            builder.AddAttribute(11, "class", "dropdown-menu dropdown-menu--user dropdown-menu-end");
+            builder.AddAttribute(11, "class", "dropdown-menu dropdown-menu--user " + CssMenuAlign);
             builder.AddElementReferenceCapture(12, reference => Element = reference);
 
             builder.OpenElement(13, "div");

@@ -48,7 +48,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Header
             switch (MenuAlign)
             {
                 case DropDownMenuAlign.Left: CssMenuAlign = string.Empty; break;
-                case DropDownMenuAlign.Right: CssMenuAlign = "dropdown-menu-right"; break;
+                case DropDownMenuAlign.Right: CssMenuAlign = "dropdown-menu-end"; break;
             }
         }
 
@@ -81,7 +81,7 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Header
             builder.AddMarkupContent(9, "\n    ");
 
             builder.OpenElement(10, "div");
-            builder.AddAttribute(11, "class", "dropdown-menu dropdown-menu--notifications dropdown-menu-end");
+            builder.AddAttribute(11, "class", "dropdown-menu dropdown-menu--notifications " + CssMenuAlign);
             builder.AddElementReferenceCapture(12, reference => Element = reference);
             // This static markup is emitted as one frame, so Blazor never diffs its parts
             // separately.

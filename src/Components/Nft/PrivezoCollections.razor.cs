@@ -160,12 +160,12 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Nft
 
         public async Task DoSearch()
         {
-            PullData(true);
+            await PullData(true);
         }
 
         public async Task DoSort()
         {
-            PullData(true);
+            await PullData(true);
         }
 
         public async Task RefreshData()
@@ -208,9 +208,16 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Nft
                     url = $"{url}&count={Model.Items.Count}";
                 }
 
+                GridResultModel<NftCollectionGridModel> grid = Model;
                 GridResultModel<NftCollectionGridModel>? result =
                     await ApiDataClient.Post<NftCollectionGridSearchModel, GridResultModel<NftCollectionGridModel>>(
                         url, SearchModel);
+                // A newer search reset the grid while this request ran; that search's own request
+                // fills it.
+                if (grid != Model)
+                {
+                    return;
+                }
 
                 if (result != null && result.Items != null)
                 {
@@ -355,13 +362,16 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Nft
         }
 
         /// <summary>
-        /// A new search model drops every filter, including UsernameExplicit set from Username at
-        /// init. The dropdown titles are reset too, and then the first page is fetched again.
+        /// A new search model drops every filter but UsernameExplicit, set from Username at init.
+        /// The dropdowns and the sort are reset too, and then the first page is fetched again.
         /// </summary>
         private async Task ClearSearch()
         {
-            SearchModel = new NftCollectionGridSearchModel();
+            SearchModel = new NftCollectionGridSearchModel { UsernameExplicit = SearchModel.UsernameExplicit };
             DefineInitialDDL();
+            BlockchainSelected = string.Empty;
+            SortBySelected = "DateCreated desc";
+            SortBy = string.Empty;
             await PullData(true);
         }
 
@@ -800,8 +810,8 @@ namespace NFTMarket.Customer.Web.Client.Razor.Components.Nft
                 }
                 else
                 {
-                    // Reached when the fetch returned nothing or failed. The button clears every
-                    // filter and starts again.
+                    // Reached when the fetch returned nothing or failed. The button clears the
+                    // filters, all but the grid's own user, and starts again.
                     builder.OpenElement(222, "div");
                     builder.AddAttribute(223, "class", "content--not-found");
                     builder.OpenElement(224, "div");

@@ -218,7 +218,7 @@ public class PrivezoNftItems : PrivezoControlBase
         NavManager.NavigateTo($"{uri.AbsolutePath}?{search}", forceLoad: false, replace: false);
 
         // PullData re-renders on its own when the response arrives.
-        PullData(true);
+        await PullData(true);
     }
 
     private async Task DefineSearchFromQuery()
@@ -306,7 +306,7 @@ public class PrivezoNftItems : PrivezoControlBase
     /// </summary>
     public async Task DoSort()
     {
-        PullData(true);
+        await PullData(true);
     }
 
     public async Task RefreshData()
@@ -350,8 +350,15 @@ public class PrivezoNftItems : PrivezoControlBase
                 url = $"{url}&count={Model.Items.Count}";
             }
 
+            var grid = Model;
             var request = await ApiDataClient.Post<NftItemGridSearchModel,
                 GridResultModel<NftItemGridModel>>(url, SearchModel, user: false);
+            // A newer search reset the grid while this request ran; that search's own request
+            // fills it.
+            if (grid != Model)
+            {
+                return;
+            }
 
             // A null response or null Items leaves Model as it was.
             if (request != null && request.Items != null)
@@ -374,12 +381,14 @@ public class PrivezoNftItems : PrivezoControlBase
         catch (Exception e)
         {
             // Any failure leaves an empty grid with Total 0, so the next load starts from the
-            // first page again.
+            // first page again, and renders the "No Items Found" block.
             Model = new GridResultModel<NftItemGridModel>()
             {
                 Items = new List<NftItemGridModel>(),
                 Total = 0
             };
+            IsLoading = false;
+            StateHasChanged();
         }
     }
 
@@ -586,7 +595,7 @@ public class PrivezoNftItems : PrivezoControlBase
     /// </summary>
     private async Task ClearSearch()
     {
-        SearchModel = new NftItemGridSearchModel();
+        SearchModel = NewSearchModel();
         // Only the dropdown titles are reset here.
         DefineInitialDDL();
         await PullData(true);
@@ -624,8 +633,21 @@ public class PrivezoNftItems : PrivezoControlBase
     }
 
     /// <summary>
+    /// A search with none of the user's filters, only the grid's own ones from the parameters:
+    /// the explicit username, the items type, a forced category and the chain.
+    /// </summary>
+    private NftItemGridSearchModel NewSearchModel() => new NftItemGridSearchModel
+    {
+        UsernameExplicit = SearchModel.UsernameExplicit,
+        UserItemsType = SearchModel.UserItemsType,
+        Category = Enum.TryParse(CategoryForce, true, out NftItemCategory category) ? category : null,
+        Chain = Chain
+    };
+
+    /// <summary>
     /// Each case clears one filter. Every case, including default, then runs DoSearch, so the
-    /// address is rewritten even when nothing changed. Reset swaps in a whole new model.
+    /// address is rewritten even when nothing changed. Reset swaps in a new model that keeps only
+    /// the grid's own filters.
     /// </summary>
     private async Task SearchClear(SearchNftItemFilter searchNftItemFilter)
     {
@@ -653,7 +675,7 @@ public class PrivezoNftItems : PrivezoControlBase
                 SearchModel.Tags = new List<string>();
                 break;
             case SearchNftItemFilter.Reset:
-                SearchModel = new NftItemGridSearchModel();
+                SearchModel = NewSearchModel();
                 break;
 
             default:

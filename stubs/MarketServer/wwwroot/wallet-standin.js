@@ -6,8 +6,10 @@
    - Stellar (Rabet, Freighter, xBull, WalletConnect): GEUM5NEQXINJBBVCZGINXUSJUV3JOXY7TZ2PS3NQSVDL5QX7PBD3CKGO;
      a signed transaction is  xdr + "." + sha256hex(account + "|" + xdr).
    - Ethereum and Polygon (MetaMask, one address on both, chain ids 0x1 and 0x89):
-     0x9592f857576c4ea0aa6401e8252028c2a8b97a3d; eth_sendTransaction answers the transaction hash
-     "0x" + sha256hex(from + "|" + data), or a JSON-RPC error when "from" is another account.
+     0x9592f857576c4ea0aa6401e8252028c2a8b97a3d; eth_sendTransaction sends on the chain that the
+     wallet is switched to (Ethereum until SwitchToChain) and answers the transaction hash
+     "0x" + sha256hex(chainId + "|" + from + "|" + data), or a JSON-RPC error when "from" is
+     another account.
    Sign-in messages are signed the same way as transactions.
 
    Which wallets are installed (IsInstalled, IsUnlocked) is read on each call from local storage:
@@ -26,6 +28,7 @@
 
     const stellarAccount = 'GEUM5NEQXINJBBVCZGINXUSJUV3JOXY7TZ2PS3NQSVDL5QX7PBD3CKGO';
     const evmAccount = '0x9592f857576c4ea0aa6401e8252028c2a8b97a3d';
+    let evmChainId = '0x1';
 
     const installed = wallet => (localStorage.getItem('walletStandIn.installed') ?? 'Rabet,Freighter,XBull,WalletConnect,MetaMask')
         .split(',').map(s => s.trim()).includes(wallet);
@@ -62,13 +65,17 @@
             const from = tx.from.toLowerCase();
             const response = { jsonrpc: '2.0', id: request.id };
             if (from === evmAccount) {
-                response.result = '0x' + await sha256hex(from + '|' + tx.data);
+                response.result = '0x' + await sha256hex(evmChainId + '|' + from + '|' + tx.data);
             } else {
                 response.error = { code: 4100, message: 'The requested account has not been authorized by the wallet.' };
             }
             return JSON.stringify(response);
         },
         SignIn: async message => '0x' + await sha256hex(evmAccount + '|' + message),
-        SwitchToChain: chainId => chainId === '0x1' || chainId === '0x89'
+        SwitchToChain(chainId) {
+            if (chainId !== '0x1' && chainId !== '0x89') return false;
+            evmChainId = chainId;
+            return true;
+        }
     };
 })();

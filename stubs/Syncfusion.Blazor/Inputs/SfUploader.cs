@@ -26,10 +26,10 @@ namespace Syncfusion.Blazor.Inputs
         public string ID { get; set; } = "";
 
         /// <summary>
-        /// Whether several files may be chosen: a bool or its text ("true"/"false").
+        /// Whether several files may be chosen.
         /// </summary>
         [Parameter]
-        public object? Multiple { get; set; }
+        public bool Multiple { get; set; }
 
         /// <summary>
         /// Largest file posted, in bytes; larger files are reported by FileSelected but not posted.
@@ -68,8 +68,6 @@ namespace Syncfusion.Blazor.Inputs
 
         internal UploaderTemplates? Templates { get; set; }
 
-        private bool IsMultiple => Multiple is true || (Multiple is string s && bool.TryParse(s, out var b) && b);
-
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<CascadingValue<SfUploader>>(0);
@@ -83,7 +81,7 @@ namespace Syncfusion.Blazor.Inputs
             builder.OpenComponent<InputFile>(6);
             builder.AddComponentParameter(7, "id", ID);
             builder.AddComponentParameter(8, "accept", AllowedExtensions);
-            builder.AddComponentParameter(9, "multiple", IsMultiple);
+            builder.AddComponentParameter(9, "multiple", Multiple);
             builder.AddComponentParameter(10, "OnChange", EventCallback.Factory.Create<InputFileChangeEventArgs>(this, OnChange));
             builder.CloseComponent();
             if (ShowFileList && Templates?.Template != null)
@@ -115,7 +113,8 @@ namespace Syncfusion.Blazor.Inputs
             || AllowedExtensions.Split(',').Any(e => e.Trim().Equals(Path.GetExtension(name), StringComparison.OrdinalIgnoreCase));
 
         /// <summary>
-        /// Posts one file, raising Progressing as its bytes are read and Success on a success answer.
+        /// Posts one file, raising Progressing as its bytes are read, then Success on a success
+        /// answer, or OnFailure on another answer or when the post itself fails.
         /// </summary>
         private async Task PostAsync(IBrowserFile file)
         {
@@ -134,10 +133,23 @@ namespace Syncfusion.Blazor.Inputs
             }
             using var content = new MultipartFormDataContent { { part, ID, file.Name } };
 
-            using var response = await Http.PostAsync(AsyncSettings.SaveUrl, content);
-            if (response.IsSuccessStatusCode)
+            HttpResponseMessage? response = null;
+            try
             {
-                var headers = response.Headers.Concat(response.Content.Headers)
+                response = await Http.PostAsync(AsyncSettings.SaveUrl, content);
+            }
+            catch (HttpRequestException)
+            {
+                // No answer came (no connection): a failure, as a failure answer is.
+            }
+            using var answer = response;
+            if (answer == null || !answer.IsSuccessStatusCode)
+            {
+                await (Events?.OnFailure ?? default).InvokeAsync(new FailureEventArgs());
+            }
+            else
+            {
+                var headers = answer.Headers.Concat(answer.Content.Headers)
                     .Select(h => $"{h.Key}: {string.Join(", ", h.Value)}");
                 await (Events?.Success ?? default).InvokeAsync(new SuccessEventArgs
                 {

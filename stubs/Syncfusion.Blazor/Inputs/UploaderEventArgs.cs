@@ -43,6 +43,13 @@ namespace Syncfusion.Blazor.Inputs
     }
 
     /// <summary>
+    /// Arguments of the OnFailure event.
+    /// </summary>
+    public class FailureEventArgs
+    {
+    }
+
+    /// <summary>
     /// The server's answer to a post.
     /// </summary>
     public class ResponseEventArgs

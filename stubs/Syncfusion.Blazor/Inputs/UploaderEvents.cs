@@ -29,6 +29,12 @@ namespace Syncfusion.Blazor.Inputs
         [Parameter]
         public EventCallback<SuccessEventArgs> Success { get; set; }
 
+        /// <summary>
+        /// Raised when a post fails or the server answers it with a failure.
+        /// </summary>
+        [Parameter]
+        public EventCallback<FailureEventArgs> OnFailure { get; set; }
+
         protected override void OnInitialized()
         {
             if (Uploader != null)
