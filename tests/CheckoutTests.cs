@@ -29,7 +29,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
             ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
             ctx.JSInterop.Setup<bool>("Privezo.FreighterProcessor.IsInstalled").SetResult(false);
             ctx.JSInterop.Setup<bool>("Privezo.XBullProcessor.IsInstalled").SetResult(false);
-            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.RabetProcessor.Sign"));
+            ctx.JSInterop.AddInvocationHandler(StellarWallet("Privezo.RabetProcessor.Sign"));
             var checkout = await OpenCheckout(ctx, DawnOverIce);
             Assert.Contains("Dawn Over Ice", checkout.Find(".modal--make-purchase .item-name").TextContent);
 
@@ -48,7 +48,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
             using var server = new MarketServerHost();
             using var ctx = server.Context();
             ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
-            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.RabetProcessor.Sign"));
+            ctx.JSInterop.AddInvocationHandler(StellarWallet("Privezo.RabetProcessor.Sign"));
             var checkout = ctx.Render<PrivezoNftCheckout>();
             await checkout.InvokeAsync(() => checkout.Instance.Trigger(PocketOrbit, true));
 
@@ -70,7 +70,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
             using var ctx = server.Context();
             ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
             ctx.JSInterop.Setup<bool>("Privezo.FreighterProcessor.IsInstalled").SetResult(true);
-            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.WalletConnProc.SignStellar"));
+            ctx.JSInterop.AddInvocationHandler(StellarWallet("Privezo.WalletConnProc.SignStellar"));
             var checkout = await OpenCheckout(ctx, DawnOverIce);
 
             checkout.Find(".modal--make-purchase form").Submit();
@@ -103,8 +103,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
             ctx.JSInterop.AddInvocationHandler(new Answer<string>("Privezo.MetamaskProcessor.Send", i =>
             {
                 JsonNode tx = JsonNode.Parse((string)i.Arguments[0]!)!["params"]![0]!;
-                string hash = Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes($"{chainId}|{tx["from"]}|{tx["data"]}")));
-                return JsonSerializer.Serialize(new { jsonrpc = "2.0", result = "0x" + hash });
+                return JsonSerializer.Serialize(new { jsonrpc = "2.0", result = "0x" + Sha256Hex($"{chainId}|{tx["from"]}|{tx["data"]}") });
             }));
             var checkout = await OpenCheckout(ctx, "b1000000-0000-4000-8000-000000000010");
 
@@ -142,7 +141,7 @@ namespace NFTMarket.Customer.Web.Client.Tests
             using var server = new MarketServerHost("ada");
             using var ctx = server.Context();
             ctx.JSInterop.Setup<bool>("Privezo.RabetProcessor.IsInstalled").SetResult(true);
-            ctx.JSInterop.AddInvocationHandler(new StellarWallet("Privezo.RabetProcessor.Sign"));
+            ctx.JSInterop.AddInvocationHandler(StellarWallet("Privezo.RabetProcessor.Sign"));
             var checkout = await OpenCheckout(ctx, "b1000000-0000-4000-8000-000000000007");
 
             checkout.Find(".modal--make-purchase form").Submit();
@@ -206,16 +205,12 @@ namespace NFTMarket.Customer.Web.Client.Tests
         /// Signs a Stellar transaction (the call's first argument) as the wallet stand-in does for the
         /// buyer's account: tx + "." + sha256hex(account + "|" + tx).
         /// </summary>
-        private sealed class StellarWallet(string identifier)
-            : JSRuntimeInvocationHandlerBase<string>(i => i.Identifier == identifier, false)
+        private static Answer<string> StellarWallet(string identifier) => new(identifier, i =>
         {
-            private const string Account = "GEUM5NEQXINJBBVCZGINXUSJUV3JOXY7TZ2PS3NQSVDL5QX7PBD3CKGO";
+            string tx = (string)i.Arguments[0]!;
+            return tx + "." + Sha256Hex("GEUM5NEQXINJBBVCZGINXUSJUV3JOXY7TZ2PS3NQSVDL5QX7PBD3CKGO|" + tx);
+        });
 
-            protected override Task<string> HandleAsync(JSRuntimeInvocation invocation)
-            {
-                string tx = (string)invocation.Arguments[0]!;
-                return Task.FromResult(tx + "." + Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(Account + "|" + tx))));
-            }
-        }
+        private static string Sha256Hex(string text) => Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(text)));
     }
 }
